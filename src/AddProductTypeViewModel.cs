@@ -1,0 +1,22 @@
+using Common.ViewModelBase;
+using Common.Command;
+using Model.HotelService;
+using Microsoft.Practices.Unity;
+using Model;
+using Common;
+using Common.Event;
+
+namespace Depot.ViewModels
+{
+    /// <summary>
+    /// Holds no state or behaviour yet, and builds without any arguments.
+    /// </summary>
+    public class AddProductTypeViewModel
+    {
+        public AddProductTypeViewModel()
+        {
+
+        }
+
+    }
+}

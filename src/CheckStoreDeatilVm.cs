@@ -1,0 +1,494 @@
+using Common;
+using Common.Command;
+using Common.Event;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Practices.Unity;
+using Model;
+using Model.WWarehouseService;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using CheckStoreDetailClient = Model.CheckStoreDetailClient;
+using CheckOutClient = Model.CheckOutClient;
+using Common.ViewModelBase;
+
+namespace Depot.ViewModels
+{
+
+    /// <summary>
+    /// View model for entering one new stock-out: a serial number, a storeroom, detail lines whose
+    /// goods are found by spelling, and their quantities.
+    /// </summary>
+    public class CheckStoreDeatilVm : BaseViewModel
+    {
+        #region Field
+
+        private IRegionManager _region;
+        private IUnityContainer _unity;
+        private CheckStoreDetailClient _currentGoods;
+        private bool isSave;
+        private ICommand _saveCommand;
+        private bool isEditOver;
+        private ObservableCollection<WGoods> _twGoodsList;
+        private ObservableCollection<TWWarehouse> _twWarehouses;
+        private TWGoodsStore twGoodsStore = new TWGoodsStore();
+        private TWWarehouse _selectTwWarehous;
+        private DateTime _curDateTime = DateTime.Now;
+        private bool _isOpenPop = false;
+        private bool _comBoxIsEnable = true;
+        private ICommand _openCommand;
+        private ObservableCollection<CheckStoreDetailClient> _lossOverDetailList;
+        private CheckOutClient _lossOverClient;
+        #endregion
+
+        public CheckStoreDeatilVm(IRegionManager region, IUnityContainer unity)
+        {
+            _region = region;
+            _unity = unity;
+        }
+
+
+        /// <summary>
+        /// Order matters: the storeroom must be chosen before goods are loaded, because GetAllGoods
+        /// filters by the selected storeroom's code. The five empty lines give the grid rows to
+        /// type into.
+        /// </summary>
+        public void Refresh()
+        {
+            GetWarehouse();
+            GetSerialNo();
+            GetAllGoods();
+            //新增五条空明细
+            for (int i = 0; i < 5; i++)
+            {
+                var twG = new CheckStoreDetailClient() { GoodsName = "" };
+                // Every detail line must carry this handler, or typing a name will not search
+                // goods and a quantity change will not recompute its total.
+                twG.PropertyChanged += twGoods_PropertyChanged;
+                LossOverDetailList.Add(twG);
+
+            }
+        }
+
+   
+
+        private void GetSerialNo()
+        {
+            LossOverClient.OutCode = WareHouseConnect.GetSerialNo(Constants.WCKD);
+        }
+
+
+
+        private void GetAllGoods()
+        {
+            TWGoods twGoods = new TWGoods();
+            // If no storeroom code is selected, this falls back to the first storeroom, so
+            // TwWarehouses must not be empty here or the index throws.
+            if (!string.IsNullOrWhiteSpace(SelectTwWarehouse._warehouse_code))//选择默认的仓库
+                twGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
+            else
+                twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
+            TwGoodsList = WareHouseConnect.SelectTWGoodsStore(twGoods, "1");
+        }
+
+        private void GetWarehouse()
+        {
+            TWWarehouse twWarehouse = new TWWarehouse();
+            try
+            {
+                TwWarehouses = WareHouseConnect.SearchWWarehouse(twWarehouse, "1");
+                // If the remembered code matches no storeroom, First throws and the catch below
+                // only writes the message, leaving the selection unchanged.
+                if (!string.IsNullOrEmpty(twGoodsStore._warehouse_code))//选择默认的仓库
+                    SelectTwWarehouse = TwWarehouses.First(a => a._warehouse_code == twGoodsStore._warehouse_code);
+                else
+                    SelectTwWarehouse = TwWarehouses[0];
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+
+
+        public CheckStoreDetailClient CuttentGoods
+        {
+            get { return _currentGoods; }
+            set
+            {
+                _currentGoods = value;
+                RaisePropertyChanged("CuttentGoods");
+            }
+        }
+
+        /// <summary>
+        /// Resets the form for reuse, since the same registered instance is resolved for each new
+        /// stock-out. Replacing the client drops the previous serial number and storeroom code
+        /// until Refresh sets them again.
+        /// </summary>
+        public override void OnDispose()
+        {
+            ErrorTip = "";
+            LossOverClient = new CheckOutClient();
+            LossOverDetailList = new ObservableCollection<CheckStoreDetailClient>();
+            var twG = new CheckStoreDetailClient();
+            twG.PropertyChanged += twGoods_PropertyChanged;
+            ComBoxIsEnable = true;
+        }
+
+        /// <summary>
+        /// Handles edits on any detail line. A change of GoodsName runs a goods search, and a
+        /// change of _num recomputes the line total.
+        /// </summary>
+        void twGoods_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            CheckStoreDetailClient t = sender as CheckStoreDetailClient;
+            if (t == null) return;
+            if (string.IsNullOrEmpty(t.GoodsName))
+                IsOpenPop = false;
+            switch (e.PropertyName)
+            {
+                case "GoodsName":
+                    // SelectWoods sets isEditOver before it writes GoodsName, so the name change
+                    // caused by picking a goods item is consumed here. That keeps the pick from
+                    // starting a new search and reopening the popup.
+                    if (isEditOver)
+                    {
+                        isEditOver = false;
+                        IsSave = true;
+                        return;
+                    }
+                    TWGoods tWGoods = new TWGoods();
+                    tWGoods._spell = t.GoodsName;
+                    if (!string.IsNullOrWhiteSpace(SelectTwWarehouse._warehouse_code))//选择默认的仓库
+                        tWGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
+                    else
+                        tWGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
+                    TwGoodsList = WareHouseConnect.SelectTWGoodsStore(tWGoods, "1");
+                    IsOpenPop = true;
+
+                    break;
+                case "_num":
+                    // Line total is quantity times unit price, e.g. 3 × 12.5 = 37.5.
+                    t.TotalMoney = t._num * t._in_price;
+                    break;
+            }
+        }
+        public bool IsSave
+        {
+            get { return isSave; }
+            set
+            {
+                isSave = value;
+                RaisePropertyChanged("IsSave");
+            }
+        }
+        /// <summary>
+        /// Checks that the typed spelling matches goods in the selected storeroom. With no match,
+        /// saving is blocked and an error is shown. With a match, the first hit is applied only
+        /// when the current line has no price yet.
+        /// </summary>
+        public void GetGoodList(string wGoods)
+        {
+            TWGoods tWGoods = new TWGoods();
+            tWGoods._spell = wGoods;
+            if (!string.IsNullOrWhiteSpace(SelectTwWarehouse._warehouse_code))//选择默认的仓库
+                tWGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
+            else
+                tWGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
+            var t =
+                WareHouseConnect.SelectTWGoodsStore(tWGoods, "1");
+            if (t.Count <= 0)
+            {
+
+                IsSave = false;
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs() { Message = Constants.ISEXISTGOOD });
+                ErrorTip = wGoods + Constants.ISEXISTGOOD;
+                return;
+            }
+            // CuttentGoods must be set before this call, or it throws.
+            if (CuttentGoods._in_price == null) SelectWoods(t[0]);
+            IsSave = true;
+            ErrorTip = "";
+        }
+
+        public ICommand SaveCommand
+        {
+            get
+            {
+                // A new command object is returned on every read.
+                return new DelegateCommand<object>(ExcuteSaveCommand);
+            }
+        }
+
+        /// <summary>
+        /// Only lines with a non-empty goods name are sent, so the blank placeholder rows are
+        /// skipped. The storeroom-missing message does not stop the save.
+        /// </summary>
+        private void ExcuteSaveCommand(object obj)
+        {
+            if (string.IsNullOrEmpty(SelectTwWarehouse._warehouse_code)) ErrorTip = "请选择仓库";
+            List<TWGoodsOutDetail> lossOverDetailList = new List<TWGoodsOutDetail>();
+            foreach (var clientDetail in LossOverDetailList)
+            {
+                if (!string.IsNullOrEmpty(clientDetail.GoodsName))
+                {
+                    TWGoodsOutDetail lossOverDetail = new TWGoodsOutDetail();
+                    lossOverDetail._goods_code = clientDetail._goods_code;
+                    lossOverDetail._out_num = clientDetail._num;
+                    lossOverDetail._out_code = clientDetail._out_code;
+                    lossOverDetail._isChanged = clientDetail._isChanged;
+                    lossOverDetail._isChanged = clientDetail._isChanged;
+                    lossOverDetailList.Add(lossOverDetail);
+
+                }
+            }
+            // The service call takes an array rather than a list.
+            TWGoodsOutDetail[] loossList = new TWGoodsOutDetail[lossOverDetailList.Count];
+            lossOverDetailList.CopyTo(loossList, 0);
+
+            if (WareHouseConnect.SaveWGoodsOut(new TWGoodsOut
+                {
+                    _hotel_code = LossOverClient._hotel_code,
+                    _id = LossOverClient._id,
+                    _out_code = LossOverClient.OutCode,
+                    _out_type = LossOverClient._out_type,
+                    _out_time = CurDateTime,
+                    _isChanged = LossOverClient._isChanged,
+                    _isDeleted = LossOverClient._isDeleted,
+                    _operator = LossOverClient._operator,
+                    _remark = LossOverClient._remark,
+                    _out_warehouse_code=LossOverClient._out_warehouse_code
+                }, loossList))
+            {
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs() { Message = Constants.SUCCESS });
+                // Tells the listing screen to close this window and refresh its search.
+                OnNotfityViewEvent(null);
+            }
+            else
+            {
+                ErrorTip = "保存失败,确定数量和品名不为空";
+            }
+        }
+        public ICommand DelCommand
+        {
+            get
+            {
+                return new DelegateCommand<CheckStoreDetailClient>(ExcuteDDelCommand);
+            }
+        }
+
+        public ICommand CopyCommand
+        {
+            get
+            {
+                return new DelegateCommand<LossOverDetailClient>(ExcuteCopyCommand);
+            }
+        }
+
+        private void ExcuteCopyCommand(LossOverDetailClient obj)
+        {
+            var twG = new CheckStoreDetailClient() { GoodsName = "" };
+            twG.PropertyChanged += twGoods_PropertyChanged;
+            LossOverDetailList.Add(twG);
+        }
+
+        /// <summary>
+        /// 删除一行
+        /// </summary>
+        /// <param name="obj"></param>
+        private void ExcuteDDelCommand(CheckStoreDetailClient obj)
+        {
+            // At least one row always stays in the grid. When no row names goods any more, the
+            // storeroom may be changed again.
+            if (LossOverDetailList.Count > 1)
+            {
+                LossOverDetailList.Remove(obj);
+                //如果清空明细仓库可修改
+                int count =
+                    LossOverDetailList.Count(detailClient => !string.IsNullOrEmpty(detailClient.GoodsName));
+                if (count <= 0)
+                {
+                    ComBoxIsEnable = true;
+                }
+            }
+            //如果是最后一行数据，替换垃圾数据
+            else
+            {
+                // Removing the only row replaces it with a fresh empty row wired to the same
+                // handler.
+                LossOverDetailList.Remove(obj);
+                var twG = new CheckStoreDetailClient() { GoodsName = "" };
+                twG.PropertyChanged += twGoods_PropertyChanged;
+                LossOverDetailList.Add(twG);
+                ErrorTip = "!已是最后一行";
+            }
+        }
+
+        /// <summary>
+        /// Fills the current line from the chosen goods item with a quantity of 1. It also locks
+        /// the storeroom box, so all lines come from one storeroom.
+        /// </summary>
+        public void SelectWoods(object wtList)
+        {
+            isEditOver = true;
+            TWGoods twGoods = wtList as TWGoods;
+            CuttentGoods.GoodsName = twGoods._goods_title;
+            CuttentGoods._goods_code = twGoods._goods_code;
+            CuttentGoods._in_price = twGoods._ref_price;
+            CuttentGoods._out_code = LossOverClient.OutCode;
+            CuttentGoods._num = 1;
+            ComBoxIsEnable = false;
+            IsOpenPop = false;
+        }
+
+        public ObservableCollection<WGoods> TwGoodsList
+        {
+            get { return _twGoodsList ?? (_twGoodsList = new ObservableCollection<WGoods>()); }
+            set
+            {
+                _twGoodsList = value;
+                RaisePropertyChanged("TwGoodsList");
+            }
+        }
+        /// <summary>
+        /// 所有仓库列表
+        /// </summary>
+        public ObservableCollection<TWWarehouse> TwWarehouses
+        {
+            get { return _twWarehouses ?? (_twWarehouses = new ObservableCollection<TWWarehouse>()); }
+            set
+            {
+                _twWarehouses = value;
+                RaisePropertyChanged("TwWarehouses");
+            }
+        }
+
+
+        /// <summary>
+        /// 当前时间
+        /// </summary>
+        public DateTime CurDateTime
+        {
+            get
+            {
+                return _curDateTime;
+            }
+            set
+            {
+                _curDateTime = value;
+                RaisePropertyChanged("CurDateTime");
+            }
+
+        }
+
+        /// <summary>
+        /// 选中仓库
+        /// </summary>
+        public TWWarehouse SelectTwWarehouse
+        {
+            get { return _selectTwWarehous ?? (_selectTwWarehous = new TWWarehouse()); }
+            set
+            {
+                _selectTwWarehous = value;
+                RaisePropertyChanged("SelectTwWarehouse");
+                // Keeps the remembered default storeroom and the stock-out's storeroom code in
+                // step with the selection.
+                twGoodsStore._warehouse_code = _selectTwWarehous._warehouse_code;
+                LossOverClient._out_warehouse_code = _selectTwWarehous._warehouse_code;
+
+            }
+        }
+
+        /// <summary>
+        /// 弹出效果
+        /// </summary>
+        public bool IsOpenPop
+        {
+            get
+            {
+                return _isOpenPop;
+            }
+            set
+            {
+                _isOpenPop = value;
+                RaisePropertyChanged("IsOpenPop");
+            }
+        }
+
+        /// <summary>
+        /// 打开商品弹出框命令
+        /// </summary>
+        public ICommand OpenTipCommand
+        {
+            get
+            {
+
+                if (_openCommand == null)
+                {
+                    _openCommand = new RelayCommand(param => ExcuteOpenCommand(), param => IsOpenCommand);
+                }
+                return _openCommand;
+            }
+        }
+        /// <summary>
+        /// check出库明细
+        /// </summary>
+        public ObservableCollection<CheckStoreDetailClient> LossOverDetailList
+        {
+            get
+            {
+                return _lossOverDetailList ?? (_lossOverDetailList = new ObservableCollection<CheckStoreDetailClient>());
+            }
+            set
+            {
+                _lossOverDetailList = value;
+                RaisePropertyChanged("LossOverDetailList");
+
+            }
+        }
+        /// <summary>
+        /// 仓库是见否可用
+        /// </summary>
+        public bool ComBoxIsEnable
+        {
+            get
+            {
+                return _comBoxIsEnable;
+            }
+            set
+            {
+                _comBoxIsEnable = value;
+                RaisePropertyChanged("ComBoxIsEnable");
+
+            }
+        }
+
+        /// <summary>
+        /// check出库客户端
+        /// </summary>
+        public CheckOutClient LossOverClient
+        {
+            get { return _lossOverClient ?? (_lossOverClient = new CheckOutClient()); }
+            set
+            {
+                _lossOverClient = value;
+                RaisePropertyChanged("LossOverClient");
+            }
+        }
+
+        public bool IsOpenCommand
+        {
+            get { return true; }
+        }
+
+        private void ExcuteOpenCommand()
+        {
+            GetAllGoods();
+            IsOpenPop = true;
+        }
+    }
+}

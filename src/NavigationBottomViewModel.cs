@@ -1,0 +1,27 @@
+using Common;
+using Common.Data.Enum;
+using Common.Event;
+using Common.Helper;
+using Common.ViewModelBase;
+using Depot.Views;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Practices.Unity;
+using Model;
+using Model.WWarehouseService;
+
+namespace Depot.ViewModels
+{
+    /// <summary>
+    /// Empty view model, which exists so the bottom navigation view has a data context.
+    /// </summary>
+    public class NavigationBottomViewModel : BaseViewModel
+    {
+     
+
+        public NavigationBottomViewModel()
+        {
+        }
+         
+    }
+}

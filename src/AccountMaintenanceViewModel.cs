@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using Common.Command;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Regions;
 using Common.Event;
 using Model;
@@ -239,7 +239,6 @@ namespace Depot.ViewModels
                     _state = 0,
 
                 };
-                return;
             }
             else
             {
@@ -253,9 +252,13 @@ namespace Depot.ViewModels
                     _remark = AddHBankAccount._remark,
                     _state = 1,
                 };
+            }
+            if (!ServiceConnect.HotelConnect.UpdateHBankAccount(langHBankAccount, new TWUnitAccount()))
+            {
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
                 return;
             }
-
+            Refresh();
         }
 
         /// <summary>

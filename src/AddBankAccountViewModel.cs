@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Common.ViewModelBase;
 using System.ComponentModel;
 using Common.Command;

@@ -1,7 +1,7 @@
 using Common.ViewModelBase;
 using Common.Command;
 using Model.HotelService;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Common;
 using Common.Event;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.ObjectModel;
 using Common.ViewModelBase;
 using System.ComponentModel;

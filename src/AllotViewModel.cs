@@ -2,7 +2,7 @@ using Common.ViewModelBase;
 using Depot.Views;
 using Model;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.ObjectModel;
 using Model.WWarehouseService;
 using System;

@@ -3,7 +3,7 @@ using Common.Command;
 using Common.Event;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Model.WWarehouseService;
 using System;

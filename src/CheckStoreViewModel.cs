@@ -2,7 +2,7 @@ using Common;
 using Common.Command;
 using Common.Event;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Model.WWarehouseService;
 using System;

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using Common.Event;
 using Common.ViewModelBase;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Depot.ViewModels
 {

@@ -11,7 +11,7 @@ using Common.ViewModelBase;
 using Depot.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Model.WWarehouseService;
 using Telerik.Windows.Controls.GridView;

@@ -4,12 +4,11 @@ using System.Windows.Input;
 using Common;
 using Common.Command;
 using Common.Event;
-using Common.Helper;
 using Common.ViewModelBase;
 using Depot.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Model.WWarehouseService;
 

@@ -1,12 +1,10 @@
 using Common;
-using Common.Data.Enum;
 using Common.Event;
-using Common.Helper;
 using Common.ViewModelBase;
 using Depot.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Model.WWarehouseService;
 

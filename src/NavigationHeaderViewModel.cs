@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.ObjectModel;
 using Model;
 using Common.ViewModelBase;
@@ -61,6 +61,7 @@ namespace Depot.ViewModels
         }
         private void ExcuteCloseCommand(object obj)
         {
+            Application.Current.Shutdown();
         }
         private void ExcuteOpenCommand(object obj)
         {
@@ -79,7 +80,7 @@ namespace Depot.ViewModels
         }
         private void ExcutePutInCommand(object obj)
         {
-          OnNotfityStoreManagerEvent(new Common.Event.CustomEventArgs("库存管理", _unity.Resolve<StoreManagerViewModel>("StoreManagerViewModel")));   
+          OnNotfityStoreManagerEvent(new Common.Event.CustomEventArgs("库存管理", _unity.Resolve<DepotMainVm>("DepotMainVm")));   
         }
 
         protected virtual void OnNotfityStoreManagerEvent(Common.Event.CustomEventArgs args)
@@ -128,7 +129,7 @@ namespace Depot.ViewModels
         public NavigationTwoHeaderViewModel(IUnityContainer unity)
         {
             this._unity = unity;
-            StoreManagerViewModel storemgrvm = _unity.Resolve<StoreManagerViewModel>("StoreManagerViewModel");
+            DepotMainVm storemgrvm = _unity.Resolve<DepotMainVm>("DepotMainVm");
 
             NavigationHeaderViewModel navigationheadervm = _unity.Resolve<NavigationHeaderViewModel>("NavigationHeaderViewModel");
 
@@ -161,7 +162,7 @@ namespace Depot.ViewModels
             // Workspaces is an ObservableCollection, whose default view is a ListCollectionView,
             // so this cast succeeds.
             System.Windows.Data.ListCollectionView view = sender as System.Windows.Data.ListCollectionView;
-            if (view.CurrentItem is PutInGoodsViewModel)
+            if (view.CurrentItem is PutInStockViewModel)
             {
                 Console.WriteLine("PutInGoodsViewModel");
             }

@@ -8,7 +8,7 @@ using Common;
 using Common.Command;
 using Common.Event;
 using Common.ViewModelBase;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Commands;
 using Model;
 using Model.WWarehouseService;

@@ -9,7 +9,7 @@ using Common.ViewModelBase;
 using Depot.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Model;
 using Model.WWarehouseService;
 

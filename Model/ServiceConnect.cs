@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.ServiceModel;
+using Model.HotelService;
+using Model.WWarehouseService;
+
+namespace Model
+{
+    /// <summary>
+    /// Client proxies of the server's two services over basicHttpBinding.
+    /// </summary>
+    public static class ServiceConnect
+    {
+        private static readonly Dictionary<string, object> Factories = new Dictionary<string, object>();
+
+        /// <summary>
+        /// The server's base address: the ServerAddress setting of the program's App.config.
+        /// </summary>
+        public static string ServerAddress = ConfigurationManager.AppSettings["ServerAddress"];
+
+        public static IHotelService HotelConnect
+        {
+            get { return Open<IHotelService>("HotelService"); }
+        }
+
+        public static IWWarehouseService WarehouseConnect
+        {
+            get { return Open<IWWarehouseService>("WWarehouseService"); }
+        }
+
+        private static T Open<T>(string service)
+        {
+            string address = ServerAddress + service;
+            lock (Factories)
+            {
+                object factory;
+                if (!Factories.TryGetValue(address, out factory))
+                {
+                    var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
+                    factory = new ChannelFactory<T>(binding, new EndpointAddress(address));
+                    Factories[address] = factory;
+                }
+                return ((ChannelFactory<T>)factory).CreateChannel();
+            }
+        }
+    }
+}

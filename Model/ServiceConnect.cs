@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Configuration;
 using System.ServiceModel;
 using Model.HotelService;
@@ -12,8 +10,6 @@ namespace Model
     /// </summary>
     public static class ServiceConnect
     {
-        private static readonly Dictionary<string, object> Factories = new Dictionary<string, object>();
-
         /// <summary>
         /// The server's base address: the ServerAddress setting of the program's App.config.
         /// </summary>
@@ -31,18 +27,8 @@ namespace Model
 
         private static T Open<T>(string service)
         {
-            string address = ServerAddress + service;
-            lock (Factories)
-            {
-                object factory;
-                if (!Factories.TryGetValue(address, out factory))
-                {
-                    var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
-                    factory = new ChannelFactory<T>(binding, new EndpointAddress(address));
-                    Factories[address] = factory;
-                }
-                return ((ChannelFactory<T>)factory).CreateChannel();
-            }
+            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
+            return new ChannelFactory<T>(binding, new EndpointAddress(ServerAddress + service)).CreateChannel();
         }
     }
 }

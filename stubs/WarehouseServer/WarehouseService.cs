@@ -27,9 +27,8 @@ namespace WarehouseServer
         public static ServiceHost Start(string address, Store store)
         {
             var host = new ServiceHost(new WarehouseService(store), new Uri(address));
-            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
-            host.AddServiceEndpoint(typeof(IWWarehouseService), binding, "WWarehouseService");
-            host.AddServiceEndpoint(typeof(IHotelService), binding, "HotelService");
+            host.AddServiceEndpoint(typeof(IWWarehouseService), new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "WWarehouseService");
+            host.AddServiceEndpoint(typeof(IHotelService), new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "HotelService");
             host.Open();
             return host;
         }

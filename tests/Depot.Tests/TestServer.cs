@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using Common;
 using Model;
+using Model.WWarehouseService;
 using Unity;
 using WarehouseServer;
 using Xunit;
@@ -20,6 +23,7 @@ namespace Depot.Tests
         private readonly ServiceHost _host;
         protected readonly Store Store = new Store();
         protected readonly IUnityContainer Container = Bootstrapper.CreateContainer();
+        protected readonly List<string> Messages = new List<string>();
 
         protected TestServer()
         {
@@ -29,6 +33,33 @@ namespace Depot.Tests
             listener.Stop();
             ServiceConnect.ServerAddress = "http://localhost:" + port + "/Depot/";
             _host = WarehouseService.Start(ServiceConnect.ServerAddress, Store);
+            CustomShowMessage.ShowMessageEvent += OnMessage;
+        }
+
+        private void OnMessage(object sender, EventHandlerArgs e)
+        {
+            Messages.Add(e.Message);
+        }
+
+        /// <summary>
+        /// Two warehouses, a category with two goods, and their stock.
+        /// </summary>
+        protected void SeedStock()
+        {
+            Store.Warehouses.Add(new TWWarehouse { _id = 1, _warehouse_code = "CK01", _warehouse_title = "主仓库", _stop = 0 });
+            Store.Warehouses.Add(new TWWarehouse { _id = 2, _warehouse_code = "CK02", _warehouse_title = "副仓库", _stop = 0 });
+            Store.Categories.Add(new TWGoodsCategory { _id = 3, _cate_code = "WFL001", _cate_title = "饮料", _parent_cate_code = "0" });
+            Store.Goods.Add(new TWGoods { _id = 4, _goods_code = "G1", _goods_title = "可乐", _spell = "KL", _cate_code = "WFL001", _ref_price = 3, _alarm_num = 20, _stop = 0 });
+            Store.Goods.Add(new TWGoods { _id = 5, _goods_code = "G2", _goods_title = "矿泉水", _spell = "KQS", _cate_code = "WFL001", _ref_price = 2, _alarm_num = 50, _stop = 0 });
+            Store.Stocks.Add(new TWGoodsStore { _warehouse_code = "CK01", _goods_code = "G1", _goods_num = 100 });
+            Store.Stocks.Add(new TWGoodsStore { _warehouse_code = "CK01", _goods_code = "G2", _goods_num = 30 });
+            Store.Stocks.Add(new TWGoodsStore { _warehouse_code = "CK02", _goods_code = "G1", _goods_num = 10 });
+            Store.NextId = 10;
+        }
+
+        protected double? StockOf(string warehouseCode, string goodsCode)
+        {
+            return Store.Stocks.Find(s => s._warehouse_code == warehouseCode && s._goods_code == goodsCode)._goods_num;
         }
 
         protected T Resolve<T>()
@@ -38,6 +69,7 @@ namespace Depot.Tests
 
         public void Dispose()
         {
+            CustomShowMessage.ShowMessageEvent -= OnMessage;
             _host.Close();
         }
     }

@@ -1,0 +1,18 @@
+using System.Windows;
+
+namespace Depot.Views
+{
+    public partial class AllotView
+    {
+        public AllotView()
+        {
+            InitializeComponent();
+            EditorRegion.Follow(this, Editor, null);
+        }
+
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+            EditorRegion.Close(sender);
+        }
+    }
+}

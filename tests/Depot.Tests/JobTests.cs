@@ -211,6 +211,8 @@ namespace Depot.Tests
 
             accounts.StopCommand.Execute(account);
             Assert.Equal(0, accounts.HBankAccountList.Single()._state);
+            accounts.DelCommand.Execute(accounts.HBankAccountList.Single());
+            Assert.Equal(1, Store.BankAccounts.Single()._state);
 
             accounts.AddCommand.Execute(null);
             form._account_name = "另一个";

@@ -200,6 +200,7 @@ namespace Depot.ViewModels
             viewModel.ThBankAccount._account_name = obj._account_name;
             viewModel.ThBankAccount._bank = obj._bank;
             viewModel.ThBankAccount._bank_code = obj._bank_code;
+            viewModel.Code = obj._bank_code;
             viewModel.ThBankAccount._remark = obj._remark;
             viewModel.ThBankAccount._isChanged = obj._isChanged;
             viewModel.ThBankAccount._isDeleted = obj._isDeleted;

@@ -195,7 +195,7 @@ namespace Depot.Tests
         }
 
         [Fact]
-        public void AccountIsAddedListedPausedAndRefusedTwice()
+        public void AccountIsAddedEditedPausedAndRefusedTwice()
         {
             var accounts = Resolve<AccountMaintenanceViewModel>();
             var form = Resolve<AddBankAccountViewModel>();
@@ -215,10 +215,19 @@ namespace Depot.Tests
             Assert.Equal(1, Store.BankAccounts.Single()._state);
 
             accounts.AddCommand.Execute(null);
+            form.Code = "ZH02";
+            form._account_name = "备用金";
+            form.SaveCommand.Execute(null);
+            accounts.AddCommand.Execute(null);
             form._account_name = "另一个";
             form.SaveCommand.Execute(null);
             Assert.Equal("已存在", form.ErrorTip);
-            Assert.Single(Store.BankAccounts);
+            Assert.Equal(2, Store.BankAccounts.Count);
+
+            accounts.EditCommand.Execute(accounts.HBankAccountList.First(a => a._bank_code == "ZH01"));
+            form._account_name = "收银现金";
+            form.SaveCommand.Execute(null);
+            Assert.Equal("收银现金", Store.BankAccounts.Single(a => a._bank_code == "ZH01")._account_name);
         }
 
         [Fact]

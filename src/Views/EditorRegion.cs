@@ -16,17 +16,23 @@ namespace Depot.Views
         {
             EventHandler<ShowEventArgs> open = (sender, e) => Pick(e, editor, overEditor).Visibility = Visibility.Visible;
             EventHandler<ShowEventArgs> close = (sender, e) => Pick(e, editor, overEditor).Visibility = Visibility.Collapsed;
+            BaseViewModel viewModel = null;
             page.Loaded += (sender, e) =>
             {
-                var viewModel = (BaseViewModel)page.DataContext;
-                viewModel.NotfityOpenWindowEvent += open;
-                viewModel.NotfityCloseWindowEvent += close;
+                viewModel = page.DataContext as BaseViewModel;
+                if (viewModel != null)
+                {
+                    viewModel.NotfityOpenWindowEvent += open;
+                    viewModel.NotfityCloseWindowEvent += close;
+                }
             };
             page.Unloaded += (sender, e) =>
             {
-                var viewModel = (BaseViewModel)page.DataContext;
-                viewModel.NotfityOpenWindowEvent -= open;
-                viewModel.NotfityCloseWindowEvent -= close;
+                if (viewModel != null)
+                {
+                    viewModel.NotfityOpenWindowEvent -= open;
+                    viewModel.NotfityCloseWindowEvent -= close;
+                }
             };
         }
 

@@ -178,6 +178,8 @@ namespace Depot.ViewModels
         {
 
             AddBankAccountViewModel viewModel = _unity.Resolve<AddBankAccountViewModel>("AddBankAccountViewModel");
+            if (viewModel.NotfityViewEvent == null)
+                viewModel.NotfityViewEvent += new EventHandler<ShowEventArgs>(ExcuteRefresh);
             viewModel.ErrorTip = "";
 
             viewModel.Edit = false;
@@ -206,7 +208,6 @@ namespace Depot.ViewModels
             viewModel.ThBankAccount._isDeleted = obj._isDeleted;
             viewModel.ThBankAccount._creater = obj._creater;
             viewModel.ThBankAccount._create_time = obj._create_time;
-            // Unlike Add, this does not attach a NotfityViewEvent handler.
             this.OnNotfityOpenWindowEvent(null);
             return;
         }

@@ -195,24 +195,37 @@ namespace Depot.Tests
         }
 
         [Fact]
-        public void AccountIsAddedEditedPausedAndRefusedTwice()
+        public void AccountIsEditedAddedPausedAndRefusedTwice()
         {
+            Store.BankAccounts.Add(new THBankAccount { _id = 1, _bank_code = "ZH00", _account_name = "收银", _state = 1 });
+            Store.NextId = 2;
             var accounts = Resolve<AccountMaintenanceViewModel>();
             var form = Resolve<AddBankAccountViewModel>();
+            bool closed = false;
+            accounts.NotfityCloseWindowEvent += (sender, e) => closed = true;
+            accounts.Refresh();
+            accounts.EditCommand.Execute(accounts.HBankAccountList.Single());
+            form._account_name = "收银现金";
+            form.SaveCommand.Execute(null);
+            Assert.True(closed);
+            Assert.Equal("收银现金", accounts.HBankAccountList.Single()._account_name);
+            Assert.Equal("ZH00", Store.BankAccounts.Single()._bank_code);
+
             accounts.AddCommand.Execute(null);
             form.Code = "ZH01";
             form._account_name = "前台现金";
             form.AccountMoneyType = true;
             form.Price = 500;
             form.SaveCommand.Execute(null);
-            THBankAccount account = accounts.HBankAccountList.Single();
+            THBankAccount account = accounts.HBankAccountList.Single(a => a._bank_code == "ZH01");
             Assert.Equal("前台现金", account._account_name);
             Assert.Equal(500, Store.UnitAccounts.Single(u => u._supplier_code == "ZH01")._price);
 
             accounts.StopCommand.Execute(account);
-            Assert.Equal(0, accounts.HBankAccountList.Single()._state);
-            accounts.DelCommand.Execute(accounts.HBankAccountList.Single());
-            Assert.Equal(1, Store.BankAccounts.Single()._state);
+            account = accounts.HBankAccountList.Single(a => a._bank_code == "ZH01");
+            Assert.Equal(0, account._state);
+            accounts.DelCommand.Execute(account);
+            Assert.Equal(1, Store.BankAccounts.Single(a => a._bank_code == "ZH01")._state);
 
             accounts.AddCommand.Execute(null);
             form.Code = "ZH02";
@@ -222,12 +235,7 @@ namespace Depot.Tests
             form._account_name = "另一个";
             form.SaveCommand.Execute(null);
             Assert.Equal("已存在", form.ErrorTip);
-            Assert.Equal(2, Store.BankAccounts.Count);
-
-            accounts.EditCommand.Execute(accounts.HBankAccountList.First(a => a._bank_code == "ZH01"));
-            form._account_name = "收银现金";
-            form.SaveCommand.Execute(null);
-            Assert.Equal("收银现金", Store.BankAccounts.Single(a => a._bank_code == "ZH01")._account_name);
+            Assert.Equal(3, Store.BankAccounts.Count);
         }
 
         [Fact]

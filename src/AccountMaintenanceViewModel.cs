@@ -143,8 +143,8 @@ namespace Depot.ViewModels
                 CustomShowMessage.ShowMessage(null, eva);
                 return;
             }
-            // The list is cleared before the reload. If the search throws, the error goes only to
-            // the console and the list stays empty.
+            // The list is cleared before the reload. If the search throws, the list stays empty
+            // and the user is told.
             HBankAccountList.Clear();
             THBankAccount bankaccount = new THBankAccount();
             try
@@ -155,6 +155,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 System.Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
            
         }

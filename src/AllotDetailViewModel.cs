@@ -78,11 +78,11 @@ namespace Depot.ViewModels
         }
         private void ExcuteCopyCommand(AllotDetailClient obj)
         {
-
-            var tempClient = new AllotDetailClient
+            // Copies the passed row; with no row, an empty one is added.
+            var tempClient = obj == null ? new AllotDetailClient
             {
                 GoodsName = ""
-            };
+            } : obj.CopyTo<AllotDetailClient>();
             tempClient.PropertyChanged += twGoods_PropertyChanged;
             AllotDetailList.Add(tempClient);
         }
@@ -90,7 +90,7 @@ namespace Depot.ViewModels
    
         /// <summary>
         /// The grid always keeps at least one row: deleting the only row replaces it with a blank
-        /// one and shows a tip instead of leaving the grid empty.
+        /// one, unlocks the warehouse combo boxes and shows a tip instead of leaving the grid empty.
         /// </summary>
         private void ExcuteDelCommand(AllotDetailClient obj)
         {
@@ -114,6 +114,7 @@ namespace Depot.ViewModels
                 };
                 tempClient.PropertyChanged += twGoods_PropertyChanged;
                 AllotDetailList.Add(tempClient);
+                ComBoxIsEnable = true;
                 ErrorTip = "!已是最后一行";
             }
         }
@@ -207,9 +208,9 @@ namespace Depot.ViewModels
             }
             catch (Exception ex)
             {
-                // On a service failure the lists stay as they were and the error only goes to the
-                // console; the screen shows nothing.
+                // On a service failure the lists stay as they were and the user is told.
                 Console.WriteLine(ex.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
 
         }

@@ -189,7 +189,12 @@ namespace Depot.ViewModels
                 _selecAllotSerialNo = value;
                 RaisePropertyChanged("SelectAllotSerialNo");
                 TWStoreAllot twAllot = new TWStoreAllot();
-                // Clearing the selection sets null, and reading AllotCode then throws.
+                // Clearing the selection also clears the lines of the transfer no longer selected.
+                if (value == null)
+                {
+                    TwAllotDetailList = new ObservableCollection<AllotDetailClient>();
+                    return;
+                }
                 twAllot._allot_code = SelectAllotSerialNo.AllotCode;
                 TwAllotDetailList = WareHouseConnect.QueryTwStoreAllot(twAllot);
             }
@@ -234,15 +239,14 @@ namespace Depot.ViewModels
         }
 
         /// <summary>
-        /// Loads the lines of the selected transfer, not the passed row, so the grid selection must
-        /// already point at the row being opened.
+        /// Loads the lines of the passed row, whatever the grid selection is.
         /// </summary>
         private void ExcuteEditCommand(AllotSerialNo obj)
         {
             LookDetail = true;
             TWStoreAllot twAllot = new TWStoreAllot
                                   {
-                                      _allot_code = SelectAllotSerialNo.AllotCode,
+                                      _allot_code = obj.AllotCode,
                                   };
 
 

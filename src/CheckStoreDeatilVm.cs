@@ -85,11 +85,11 @@ namespace Depot.ViewModels
         private void GetAllGoods()
         {
             TWGoods twGoods = new TWGoods();
-            // If no storeroom code is selected, this falls back to the first storeroom, so
-            // TwWarehouses must not be empty here or the index throws.
+            // If no storeroom code is selected, this falls back to the first storeroom; with none
+            // loaded, the query goes out with no storeroom code.
             if (!string.IsNullOrWhiteSpace(SelectTwWarehouse._warehouse_code))//选择默认的仓库
                 twGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
-            else
+            else if (TwWarehouses.Count > 0)
                 twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
             TwGoodsList = WareHouseConnect.SelectTWGoodsStore(twGoods, "1");
         }
@@ -165,7 +165,7 @@ namespace Depot.ViewModels
                     tWGoods._spell = t.GoodsName;
                     if (!string.IsNullOrWhiteSpace(SelectTwWarehouse._warehouse_code))//选择默认的仓库
                         tWGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
-                    else
+                    else if (TwWarehouses.Count > 0)
                         tWGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
                     TwGoodsList = WareHouseConnect.SelectTWGoodsStore(tWGoods, "1");
                     IsOpenPop = true;
@@ -197,7 +197,7 @@ namespace Depot.ViewModels
             tWGoods._spell = wGoods;
             if (!string.IsNullOrWhiteSpace(SelectTwWarehouse._warehouse_code))//选择默认的仓库
                 tWGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
-            else
+            else if (TwWarehouses.Count > 0)
                 tWGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
             var t =
                 WareHouseConnect.SelectTWGoodsStore(tWGoods, "1");
@@ -226,11 +226,15 @@ namespace Depot.ViewModels
 
         /// <summary>
         /// Only lines with a non-empty goods name are sent, so the blank placeholder rows are
-        /// skipped. The storeroom-missing message does not stop the save.
+        /// skipped. Without a storeroom on the stock-out (the code that is saved) nothing is sent.
         /// </summary>
         private void ExcuteSaveCommand(object obj)
         {
-            if (string.IsNullOrEmpty(SelectTwWarehouse._warehouse_code)) ErrorTip = "请选择仓库";
+            if (string.IsNullOrEmpty(LossOverClient._out_warehouse_code))
+            {
+                ErrorTip = "请选择仓库";
+                return;
+            }
             List<TWGoodsOutDetail> lossOverDetailList = new List<TWGoodsOutDetail>();
             foreach (var clientDetail in LossOverDetailList)
             {
@@ -285,13 +289,14 @@ namespace Depot.ViewModels
         {
             get
             {
-                return new DelegateCommand<LossOverDetailClient>(ExcuteCopyCommand);
+                return new DelegateCommand<CheckStoreDetailClient>(ExcuteCopyCommand);
             }
         }
 
-        private void ExcuteCopyCommand(LossOverDetailClient obj)
+        private void ExcuteCopyCommand(CheckStoreDetailClient obj)
         {
-            var twG = new CheckStoreDetailClient() { GoodsName = "" };
+            // Copies the passed line; with no line, an empty one is added.
+            var twG = obj == null ? new CheckStoreDetailClient() { GoodsName = "" } : obj.CopyTo<CheckStoreDetailClient>();
             twG.PropertyChanged += twGoods_PropertyChanged;
             LossOverDetailList.Add(twG);
         }
@@ -302,8 +307,8 @@ namespace Depot.ViewModels
         /// <param name="obj"></param>
         private void ExcuteDDelCommand(CheckStoreDetailClient obj)
         {
-            // At least one row always stays in the grid. When no row names goods any more, the
-            // storeroom may be changed again.
+            // At least one row always stays in the grid. When no row names goods any more, or the
+            // last row is replaced, the storeroom may be changed again.
             if (LossOverDetailList.Count > 1)
             {
                 LossOverDetailList.Remove(obj);
@@ -324,6 +329,7 @@ namespace Depot.ViewModels
                 var twG = new CheckStoreDetailClient() { GoodsName = "" };
                 twG.PropertyChanged += twGoods_PropertyChanged;
                 LossOverDetailList.Add(twG);
+                ComBoxIsEnable = true;
                 ErrorTip = "!已是最后一行";
             }
         }

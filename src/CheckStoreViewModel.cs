@@ -80,6 +80,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
         }
 
@@ -210,9 +211,12 @@ namespace Depot.ViewModels
             {
                 _selectCheckOutSerialNo = value;
                 RaisePropertyChanged("SelectCheckOutSerialNo");
-                // When the selection is cleared, the detail lines stay as they were and are not
-                // queried.
-                if (SelectCheckOutSerialNo == null) return;
+                // When the selection is cleared, the detail lines are cleared and not queried.
+                if (SelectCheckOutSerialNo == null)
+                {
+                    CheckStoreDetailList = new ObservableCollection<CheckStoreDetailClient>();
+                    return;
+                }
                 TWGoodsOut twGoodsOut = new TWGoodsOut();
                 twGoodsOut._out_code = SelectCheckOutSerialNo.OutCode;
                 CheckStoreDetailList = WareHouseConnect.QueryWGoodsOut(twGoodsOut);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Common;
 using Microsoft.Practices.Prism.Commands;
 using Model;
 using Model.WWarehouseService;
@@ -44,6 +45,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 System.Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
         }
 
@@ -76,9 +78,8 @@ namespace Depot.ViewModels
                 // survives the reload of the list.
                 if (!string.IsNullOrEmpty(twGoodsStore._warehouse_code))
                 {
-                    // First throws if that code is no longer listed. The catch below swallows it
-                    // and the old selection object stays in place.
-                    SelectTwWarehouse=TwWarehouses.First(a => a._warehouse_code == twGoodsStore._warehouse_code);
+                    // If that code is no longer listed, all warehouses are selected again.
+                    SelectTwWarehouse=TwWarehouses.FirstOrDefault(a => a._warehouse_code == twGoodsStore._warehouse_code) ?? TwWarehouses[0];
                 }
                 else
                 {

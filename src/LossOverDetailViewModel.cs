@@ -392,9 +392,9 @@ namespace Depot.ViewModels
                         {
                             twGood._warehouse_Code = SelectTwWarehouse._warehouse_code;
                         }
-                        else
+                        else if (TwWarehouses.Count > 0)
                         {
-                            // Index 0 throws here when the warehouse list is empty.
+                            // With an empty warehouse list the search goes out with no warehouse code.
                             twGood._warehouse_Code = TwWarehouses[0]._warehouse_code;
                         }
                         TwGoodsList = WareHouseConnect.SelectTWGoodsStore(twGood, "1");
@@ -426,14 +426,15 @@ namespace Depot.ViewModels
 
         private void ExcuteCopyCommand(LossOverDetailClient obj)
         {
-            var twGoods = new LossOverDetailClient { GoodsName = "" };
+            // Copies the passed row; with no row, an empty one is added.
+            var twGoods = obj == null ? new LossOverDetailClient { GoodsName = "" } : obj.CopyTo<LossOverDetailClient>();
             twGoods.PropertyChanged += twGoods_PropertyChanged;
             LossOverDetailList.Add(twGoods);
         }
 
         /// <summary>
         /// The grid never becomes empty: removing the last row puts in a blank one and shows a tip.
-        /// The combo box unlocks again once no row has a name.
+        /// The combo box unlocks again once no row has a name, as after removing the last row.
         /// </summary>
         private void ExcuteDDelCommand(LossOverDetailClient obj)
         {
@@ -449,6 +450,7 @@ namespace Depot.ViewModels
                 var twGoods = new LossOverDetailClient { GoodsName = "" };
                 twGoods.PropertyChanged += twGoods_PropertyChanged;
                 LossOverDetailList.Add(twGoods);
+                ComBoxIsEnable = true;
                 ErrorTip = "!已是最后一行";
             }
         }
@@ -467,7 +469,9 @@ namespace Depot.ViewModels
         /// </summary>
         private void ExcuteSaveCommand(object obj)
         {
-            if (string.IsNullOrEmpty(SelectTwWarehouse._warehouse_code))
+            // The header's code is the one saved; it is empty when a reopened form found no
+            // warehouse to select, even if the combo box still shows the old one.
+            if (string.IsNullOrEmpty(LossOverClient._warehouse_code))
             {
                 ErrorTip = "请选择仓库";
                 return;
@@ -575,10 +579,10 @@ namespace Depot.ViewModels
             {
                 twGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
             }
-            else
+            else if (TwWarehouses.Count > 0)
             {
 
-                // Index 0 throws here when the warehouse list is empty.
+                // With an empty warehouse list the search goes out with no warehouse code.
                 twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
             }
             var twGoods12 = WareHouseConnect.SelectTWGoodsStore(twGoods, "1");

@@ -130,10 +130,10 @@ namespace Depot.ViewModels
             {
                 _lossOverSerialNo = value;
                 RaisePropertyChanged("LossOverSerialNo");
-                // Clearing the selection leaves the previous lines on show instead of clearing
-                // them.
+                // Clearing the selection clears the previous lines.
                 if (LossOverSerialNo == null)
                 {
+                    LossOverDetailList = new ObservableCollection<LossOverDetailClient>();
                     return;
                 }
                 var twGoodsOut = new TWLossOverflow();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Common;
 using Common.ViewModelBase;
 using System.Collections.ObjectModel;
 using Model;
@@ -15,8 +16,17 @@ namespace Depot.ViewModels
         private ObservableCollection<WSupplier> _twOpay;
         private TWSupplier _selectTwWSupplier;
         private Chooserq _chooserq;
+        private ObservableCollection<TWSupplier> _wSupplierList;
 
-        public ObservableCollection<TWSupplier> WSupplierList { get; set; }
+        public ObservableCollection<TWSupplier> WSupplierList
+        {
+            get { return _wSupplierList; }
+            set
+            {
+                _wSupplierList = value;
+                RaisePropertyChanged("WSupplierList");
+            }
+        }
 
         public OutstandingPayablesReportVm()
         {
@@ -77,13 +87,12 @@ namespace Depot.ViewModels
             // list stays empty rather than showing old rows.
             WopayList.Clear();
             WopayList = new ObservableCollection<WSupplier>();
-            // Both dates are set only when a begin time is chosen; a null end time then converts
-            // to DateTime.MinValue.
+            // Each date bounds the range only when it is chosen.
             if (Chooserq._where_begintime != null)
             {
                 from = Convert.ToDateTime(Chooserq._where_begintime);
-                to = Convert.ToDateTime(Chooserq._where_endtime);
             }
+            to = Chooserq._where_endtime;
             TWUnitAccount searhTwOpay = new TWUnitAccount { _supplier_code = _selectTwWSupplier._supplier_code, _where_begintime = from, _where_endtime = to };
             try
             {
@@ -92,6 +101,7 @@ namespace Depot.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
         }
 
@@ -128,6 +138,7 @@ namespace Depot.ViewModels
             set
             {
                 _selectTwWSupplier = value;
+                RaisePropertyChanged("SelectTwWSupplier");
             }
         }
 

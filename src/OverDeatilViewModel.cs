@@ -386,10 +386,10 @@ namespace Depot.ViewModels
                         {
                             twGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
                         }
-                        else
+                        else if (TwWarehouses.Count > 0)
                         {
-                            // With no warehouse chosen, the first loaded warehouse is used. This
-                            // needs TwWarehouses to hold at least one entry.
+                            // With no warehouse chosen, the first loaded warehouse is used; with
+                            // none loaded, the search goes out with no warehouse code.
                             twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
                         }
                         TwGoodsList = WareHouseConnect.SelectTWGoodsStore(twGoods, "1");
@@ -435,11 +435,11 @@ namespace Depot.ViewModels
         /// <param name="obj"></param>
         private void ExcuteCopyCommand(LossOverDetailClient obj)
         {
-            // Adds a blank row rather than duplicating the fields of the row clicked.
-            var wGoods = new LossOverDetailClient()
+            // Copies the row clicked; with no row, a blank one is added.
+            var wGoods = obj == null ? new LossOverDetailClient()
             {
                 GoodsName = "",
-            };
+            } : obj.CopyTo<LossOverDetailClient>();
             wGoods.PropertyChanged += twGoods_PropertyChanged;
             LossOverDetailList.Add(wGoods);
         }
@@ -447,7 +447,7 @@ namespace Depot.ViewModels
         private void ExcuteDDelCommand(LossOverDetailClient obj)
         {
             // Deleting never leaves the grid empty. When the last row goes, a blank row replaces
-            // it and the user is told.
+            // it, the warehouse combo box unlocks and the user is told.
             if (LossOverDetailList.Count > 1)
             {
                 LossOverDetailList.Remove(obj);
@@ -470,6 +470,7 @@ namespace Depot.ViewModels
                 };
                 detailClient.PropertyChanged += twGoods_PropertyChanged;
                 LossOverDetailList.Add(detailClient);
+                ComBoxIsEnable = true;
                 ErrorTip = "!已是最后一行";
             }
         }
@@ -484,10 +485,12 @@ namespace Depot.ViewModels
 
         private void ExcuteSaveCommand(object obj)
         {
-            // Sets the warning text and then carries on building the voucher.
-            if (string.IsNullOrEmpty(SelectTwWarehouse._warehouse_code))
+            // Without a warehouse on the header the voucher is not sent. The header's code is
+            // the one saved, and a reopened form that found no warehouse to select leaves it empty.
+            if (string.IsNullOrEmpty(LossOverClient._warehouse_code))
             {
                 ErrorTip = ("请选择仓库");
+                return;
             }
             var lossList = new List<TWLossOverflowDetail>();
             foreach (var detailClient in LossOverDetailList)
@@ -590,7 +593,7 @@ namespace Depot.ViewModels
             {
                 twGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
             }
-            else
+            else if (TwWarehouses.Count > 0)
             {
                 twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
             }

@@ -58,6 +58,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
             // Bind runs even when the search threw. GoodsCategoryList then still holds the empty
             // collection set at the top of this method, so the tree shows only the "all
@@ -306,8 +307,9 @@ namespace Depot.ViewModels
 
             WGoodsCategory parentWgoodsCategory = FindDownward(outputList, wgoods._parent_cate_code);
             // A parent with an empty code and an empty title makes the delete do nothing, without
-            // telling the user.
-            if (String.IsNullOrEmpty(parentWgoodsCategory._cate_code) && String.IsNullOrEmpty(parentWgoodsCategory._cate_title))
+            // telling the user. A root (parent "-1") has no parent node and is removed from the
+            // top of the tree.
+            if (parentWgoodsCategory != null && String.IsNullOrEmpty(parentWgoodsCategory._cate_code) && String.IsNullOrEmpty(parentWgoodsCategory._cate_title))
             {
             }
             else
@@ -326,7 +328,7 @@ namespace Depot.ViewModels
                 {
                     // The node is removed locally only after the server reports SUCCESS. ERROR2
                     // means the category still contains goods.
-                    parentWgoodsCategory.TwGoodsCategories.Remove(wgoods);
+                    (parentWgoodsCategory != null ? parentWgoodsCategory.TwGoodsCategories : outputList).Remove(wgoods);
                 }
                 else if (check1.Equals(Constants.ERROR2))
                 {
@@ -406,13 +408,14 @@ namespace Depot.ViewModels
                 };
             }
             var check1 = WareHouseConnect.UpdateorAddWGoodsCategory(twGoodsCategory);
-            // ERROR0 is a general failure and ERROR2 a duplicate category. In both cases the node
-            // has already left edit mode, but the server was not changed.
+            // ERROR0 is a general failure and ERROR2 a duplicate category. In both cases the server
+            // was not changed, so the node goes back to edit mode for a new title or a cancel.
             if (check1.Equals(Constants.ERROR0))
             {
                 EventHandlerArgs args = new EventHandlerArgs();
                 args.Message = "保存失败";
                 CustomShowMessage.ShowMessage(null, args);
+                wgoods.IsVisibility = true;
                 return;
             }
             if (check1.Equals(Constants.ERROR2))
@@ -420,6 +423,7 @@ namespace Depot.ViewModels
                 EventHandlerArgs args = new EventHandlerArgs();
                 args.Message = "该类别已存在";
                 CustomShowMessage.ShowMessage(null, args);
+                wgoods.IsVisibility = true;
                 return;
             }
             EventHandlerArgs args1 = new EventHandlerArgs();
@@ -496,6 +500,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
         }
 

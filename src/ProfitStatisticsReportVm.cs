@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Common;
 using Common.Command;
 using Common.ViewModelBase;
 using Model;
@@ -20,8 +21,17 @@ namespace Depot.ViewModels
         private ObservableCollection<WSale> _twSales;
         private TWWarehouse _selectTwWarehous;
         private Chooserq _chooserq;
+        private ObservableCollection<TWWarehouse> _warehouseList;
 
-        public ObservableCollection<TWWarehouse> WarehouseList { get; set; }
+        public ObservableCollection<TWWarehouse> WarehouseList
+        {
+            get { return _warehouseList; }
+            set
+            {
+                _warehouseList = value;
+                RaisePropertyChanged("WarehouseList");
+            }
+        }
 
         public ProfitStatisticsReportVm()
         {
@@ -57,12 +67,14 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
             WarehouseList.Insert(0, new TWWarehouse() { _warehouse_title = "所有仓库" });
             SelectTwWarehouse = WarehouseList[0];
 
             WSaleList = new ObservableCollection<WSale>();
-            TWSale twSale = new TWSale();
+            // All warehouses, within the chosen dates.
+            TWSale twSale = new TWSale() { _where_begintime = Chooserq._where_begintime, _where_endtime = Chooserq._where_endtime };
             try
             {
                 WSaleList = WareHouseConnect.SearchWSale(twSale);
@@ -70,6 +82,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
         }
         public ICommand SearchCommand
@@ -91,13 +104,12 @@ namespace Depot.ViewModels
             WSaleList.Clear();
             // The new collection raises a change notification. Clear only empties the old one.
             WSaleList = new ObservableCollection<WSale>();
-            // Only the begin time decides whether dates are applied. If it is set, the end time is
-            // converted as well, even when it is null.
+            // Each date bounds the range only when it is chosen.
             if (Chooserq._where_begintime != null)
             {
                 time = Convert.ToDateTime(Chooserq._where_begintime);
-                time1 = Convert.ToDateTime(Chooserq._where_endtime);
             }
+            time1 = Chooserq._where_endtime;
 
             TWSale sale = new TWSale()
             {
@@ -112,6 +124,7 @@ namespace Depot.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
             }
         }
 
@@ -144,9 +157,8 @@ namespace Depot.ViewModels
             }
             set
             {
-                // The setter does not raise a change notification, so assigning the selection from
-                // code does not update the view.
                 _selectTwWarehous = value;
+                RaisePropertyChanged("SelectTwWarehouse");
             }
         }
 

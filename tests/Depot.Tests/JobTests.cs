@@ -66,9 +66,12 @@ namespace Depot.Tests
             Assert.StartsWith("WDP", allot.AllotCode);
             Assert.Equal("主仓库", allot.OutWareTitle);
             Assert.Equal("副仓库", allot.InWareTitle);
-            list.SelectAllotSerialNo = allot;
+            list.EditCommand.Execute(allot);
             Assert.Equal("可乐", list.TwAllotDetailList.Single().GoodsName);
+            list.SelectAllotSerialNo = allot;
             Assert.Equal(4, list.TwAllotDetailList.Single()._goods_num);
+            list.SelectAllotSerialNo = null;
+            Assert.Empty(list.TwAllotDetailList);
             Assert.Equal(96, StockOf("CK01", "G1"));
             Assert.Equal(14, StockOf("CK02", "G1"));
         }
@@ -177,6 +180,7 @@ namespace Depot.Tests
             vm.SaveTreeViewItemHandle(root.TwGoodsCategories[0]);
             Assert.Equal("该类别已存在", Messages.Last());
             Assert.Equal(2, Store.Categories.Count);
+            Assert.True(root.TwGoodsCategories[0].IsVisibility);
             vm.CancelTreeViewItemHandle(root.TwGoodsCategories[0]);
             Assert.Same(added, root.TwGoodsCategories[0]);
 
@@ -260,6 +264,11 @@ namespace Depot.Tests
             Assert.Equal(3, sales.WSaleList.Count);
 
             var profit = Resolve<ProfitStatisticsReportVm>();
+            var raised = new System.Collections.Generic.List<string>();
+            profit.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+            profit.Refresh();
+            Assert.Contains("WarehouseList", raised);
+            Assert.Contains("SelectTwWarehouse", raised);
             profit.SelectTwWarehouse = profit.WarehouseList.First(w => w._warehouse_code == "CK01");
             profit.Chooserq._where_begintime = new DateTime(2026, 2, 1);
             profit.Chooserq._where_endtime = new DateTime(2026, 4, 1);
@@ -267,6 +276,9 @@ namespace Depot.Tests
             WSale sale = profit.WSaleList.Single();
             Assert.Equal(10, sale.SaleMoney);
             Assert.Equal(4, sale.Profit);
+            profit.Chooserq._where_endtime = null;
+            profit.SearchCommand.Execute(null);
+            Assert.Equal(2, profit.WSaleList.Count);
         }
 
         [Fact]
@@ -287,13 +299,24 @@ namespace Depot.Tests
             Store.UnitAccounts.Add(new TWUnitAccount { _supplier_code = "S1", _price = 50, _create_time = new DateTime(2026, 3, 5) });
             Store.UnitAccounts.Add(new TWUnitAccount { _supplier_code = "S1", _price = 70, _create_time = new DateTime(2026, 6, 1) });
             var vm = Resolve<OutstandingPayablesReportVm>();
+            var raised = new System.Collections.Generic.List<string>();
+            vm.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
             vm.Refresh();
+            Assert.Contains("WSupplierList", raised);
+            Assert.Contains("SelectTwWSupplier", raised);
             Assert.Equal(2, vm.WopayList.Count);
             vm.SelectTwWSupplier = vm.WSupplierList.First(s => s._supplier_code == "S1");
             vm.Chooserq._where_begintime = new DateTime(2026, 2, 1);
             vm.Chooserq._where_endtime = new DateTime(2026, 4, 1);
             vm.SearchCommand.Execute(null);
             Assert.Equal(150, vm.WopayList.Single()._arrears);
+            vm.Chooserq._where_endtime = null;
+            vm.SearchCommand.Execute(null);
+            Assert.Equal(220, vm.WopayList.Single()._arrears);
+            vm.Chooserq._where_begintime = null;
+            vm.Chooserq._where_endtime = new DateTime(2026, 3, 2);
+            vm.SearchCommand.Execute(null);
+            Assert.Equal(100, vm.WopayList.Single()._arrears);
         }
     }
 }

@@ -37,6 +37,42 @@ namespace Depot.Tests
             Assert.Equal("可乐", editor.CuttentGoods.GoodsName);
             Assert.Equal(3, editor.CuttentGoods.TotalMoney);
             Assert.True(editor.IsSave);
+
+            editor.CopyCommand.Execute(editor.CuttentGoods);
+            AllotDetailClient copy = editor.AllotDetailList.Last();
+            Assert.Equal("可乐", copy.GoodsName);
+            Assert.Equal(1, copy._goods_num);
+            Assert.Equal(editor.AllotClient._allot_code, copy._allot_code);
+            foreach (AllotDetailClient row in editor.AllotDetailList.ToList())
+            {
+                editor.DelCommand.Execute(row);
+            }
+            Assert.True(editor.ComBoxIsEnable);
+        }
+
+        [Fact]
+        public void VouchersWithoutAWarehouseAreRefused()
+        {
+            SeedStock();
+            var list = Resolve<LossOverViewModel>();
+            list.AddLossOverCommand.Execute(null);
+            Store.Warehouses.ForEach(w => w._stop = 1);
+            list.AddLossOverCommand.Execute(null);
+            var overflow = Resolve<LossOverDetailViewModel>();
+            overflow.SaveCommand.Execute(null);
+            Assert.Equal("请选择仓库", overflow.ErrorTip);
+
+            list.AddOverCommand.Execute(null);
+            var loss = Resolve<OverDeatilViewModel>();
+            loss.LossOverDetailList[0].GoodsName = "kl";
+            loss.SaveCommand.Execute(null);
+            Assert.Equal("请选择仓库", loss.ErrorTip);
+            Assert.Empty(Store.LossOverflows);
+
+            Resolve<CheckStoreViewModel>().AddCommand.Execute(null);
+            var stockOut = Resolve<CheckStoreDeatilVm>();
+            stockOut.SaveCommand.Execute(null);
+            Assert.Equal("请选择仓库", stockOut.ErrorTip);
         }
 
         [Fact]

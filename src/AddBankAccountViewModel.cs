@@ -248,12 +248,9 @@ namespace Depot.ViewModels
         {
             get
             {
-                string result = null;
                 // Validation is delegated entirely to ThBankAccount, so the form shows the same
                 // errors that decide CanSave.
-                result = ThBankAccount[columnName];
-
-                return result;
+                return ThBankAccount[columnName];
             }
         }
 

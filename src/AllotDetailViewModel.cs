@@ -53,8 +53,6 @@ namespace Depot.ViewModels
         public override void OnDispose()
         {
             AllotDetailList = new ObservableCollection<AllotDetailClient>();
-            AllotDetailClient tempClient = new AllotDetailClient(); 
-            tempClient.PropertyChanged += twGoods_PropertyChanged;
           
             ComBoxIsEnable = true;
             IsSave = false;
@@ -155,8 +153,7 @@ namespace Depot.ViewModels
             if (string.IsNullOrWhiteSpace(tempGoods._warehouse_Code))
             {
                 TwGoodsList.Clear();
-                CustomShowMessage.ShowMessageEventHandler op = CustomShowMessage.ShowMessage;
-                op(null, new EventHandlerArgs { Message = Constants.SElECTWWAREHOUSE });
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.SElECTWWAREHOUSE });
                 return;
             }
             IsOpenPop = true;
@@ -437,7 +434,6 @@ namespace Depot.ViewModels
                         allotDetail._id = allotDetailClient._id;
                         allotDetail._allot_code =allotDetailClient._allot_code;
                         allotDetail._isChanged = allotDetailClient._isChanged;
-                       allotDetail._isChanged = allotDetailClient._isChanged;
                         tempList.Add(allotDetail);
                     }
                 }
@@ -461,8 +457,7 @@ namespace Depot.ViewModels
                 // search.
                 if (isSave)
                     {
-                        CustomShowMessage.ShowMessageEventHandler op = CustomShowMessage.ShowMessage;
-                        op(null, new EventHandlerArgs { Message = Constants.SUCCESS });
+                        CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.SUCCESS });
                         OnNotfityViewEvent(null);
                     }
                 else
@@ -520,7 +515,7 @@ namespace Depot.ViewModels
             CuttentGoods._goods_num = allot._goods_num;
             CuttentGoods._allot_code = AllotClient._allot_code;
             CuttentGoods._in_price = wGoods._ref_price;
-            CuttentGoods.TotalMoney = allot._goods_num * (float?)wGoods._ref_price;
+            CuttentGoods.TotalMoney = allot._goods_num * wGoods._ref_price;
             // With goods on a row, the warehouse combos lock so the source stock cannot change
             // under the chosen lines.
             ComBoxIsEnable = false;
@@ -569,8 +564,7 @@ namespace Depot.ViewModels
                     }
                     if (string.IsNullOrWhiteSpace(tempGoods._warehouse_Code))
                     {
-                        CustomShowMessage.ShowMessageEventHandler op1 = CustomShowMessage.ShowMessage;
-                        op1(null, new EventHandlerArgs { Message = Constants.SElECTWWAREHOUSE });
+                        CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.SElECTWWAREHOUSE });
                         return;
                     }
                     TwGoodsList = WareHouseConnect.SelectTWGoodsStore(tempGoods, "1");
@@ -579,7 +573,7 @@ namespace Depot.ViewModels
                 case ("_goods_num"):
                         // Total is quantity times unit price; if either is null the product is
                         // null, so the total is empty rather than 0.
-                        detailClient.TotalMoney = detailClient._goods_num * (float?)detailClient._in_price;
+                        detailClient.TotalMoney = detailClient._goods_num * detailClient._in_price;
                         break;
             }
         }
@@ -611,8 +605,7 @@ namespace Depot.ViewModels
             if (wGoodses.Count <= 0)
             {
                 IsSave = false;
-                CustomShowMessage.ShowMessageEventHandler op1 = CustomShowMessage.ShowMessage;
-                op1(null, new EventHandlerArgs { Message = Constants.ISEXISTGOOD });
+                CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ISEXISTGOOD });
                 ErrorTip=wGoods+Constants.ISEXISTGOOD;
             }
             else

@@ -134,8 +134,6 @@ namespace Depot.ViewModels
             ErrorTip = "";
             LossOverClient = new CheckOutClient();
             LossOverDetailList = new ObservableCollection<CheckStoreDetailClient>();
-            var twG = new CheckStoreDetailClient();
-            twG.PropertyChanged += twGoods_PropertyChanged;
             ComBoxIsEnable = true;
         }
 
@@ -244,7 +242,6 @@ namespace Depot.ViewModels
                     lossOverDetail._goods_code = clientDetail._goods_code;
                     lossOverDetail._out_num = clientDetail._num;
                     lossOverDetail._out_code = clientDetail._out_code;
-                    lossOverDetail._isChanged = clientDetail._isChanged;
                     lossOverDetail._isChanged = clientDetail._isChanged;
                     lossOverDetailList.Add(lossOverDetail);
 

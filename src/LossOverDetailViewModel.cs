@@ -113,8 +113,7 @@ namespace Depot.ViewModels
 
         /// <summary>
         /// Resets the form before reuse, because the view model is resolved by name and its state
-        /// carries over between openings. The row built here is never added to the list, so Refresh
-        /// supplies the visible rows.
+        /// carries over between openings. Refresh supplies the visible rows.
         /// </summary>
         public override void OnDispose()
         {
@@ -122,8 +121,6 @@ namespace Depot.ViewModels
             // Voucher type 1 is the default; InCommand and OutCommand switch it between 1 and 2.
             LossOverClient = new LossOverClient {_voucher_type = 1};
             LossOverDetailList = new ObservableCollection<LossOverDetailClient>();
-            var twGoods = new LossOverDetailClient();
-            twGoods.PropertyChanged += twGoods_PropertyChanged;
             ComBoxIsEnable = true;
         }
 
@@ -198,7 +195,7 @@ namespace Depot.ViewModels
                 {
                     // First throws when the remembered code is not in the reloaded list, and the
                     // catch below then leaves the previous selection in place.
-                    SelectTwWarehouse = TwWarehouses.First((TWWarehouse a) => a._warehouse_code == twGoodsStore._warehouse_code);
+                    SelectTwWarehouse = TwWarehouses.First(a => a._warehouse_code == twGoodsStore._warehouse_code);
                 }
                 else if (TwWarehouses.Count > 0)
                 {
@@ -346,8 +343,6 @@ namespace Depot.ViewModels
         /// </summary>
         public void SelectWoods(object wtList)
         {
-            var twLossOverflowDetail = new LossOverDetailClient();
-            twLossOverflowDetail._num = 0;
             var twGoods = wtList as TWGoods;
             CuttentGoods.GoodsName = twGoods._goods_title;
             CuttentGoods._goods_code = twGoods._goods_code;
@@ -486,7 +481,6 @@ namespace Depot.ViewModels
                     temp._goods_code = twLossOverflowDetail._goods_code;
                     temp._num = twLossOverflowDetail._num;
                     temp._voucher_code = twLossOverflowDetail._voucher_code;
-                    temp._isChanged = twLossOverflowDetail._isChanged;
                     temp._isChanged = twLossOverflowDetail._isChanged;
                     detailList.Add(temp);
                 }

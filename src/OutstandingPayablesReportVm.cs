@@ -81,19 +81,12 @@ namespace Depot.ViewModels
         //查询账户
         private void Search()
         {
-            DateTime? from = null;
-            DateTime? to = null;
             // The replacement list raises WopayList change notification; if the query throws, the
             // list stays empty rather than showing old rows.
             WopayList.Clear();
             WopayList = new ObservableCollection<WSupplier>();
             // Each date bounds the range only when it is chosen.
-            if (Chooserq._where_begintime != null)
-            {
-                from = Convert.ToDateTime(Chooserq._where_begintime);
-            }
-            to = Chooserq._where_endtime;
-            TWUnitAccount searhTwOpay = new TWUnitAccount { _supplier_code = _selectTwWSupplier._supplier_code, _where_begintime = from, _where_endtime = to };
+            TWUnitAccount searhTwOpay = new TWUnitAccount { _supplier_code = _selectTwWSupplier._supplier_code, _where_begintime = Chooserq._where_begintime, _where_endtime = Chooserq._where_endtime };
             try
             {
                 WopayList = WareHouseConnect.SelectTWAccountsPayable(searhTwOpay);

@@ -106,9 +106,7 @@ namespace Depot.ViewModels
             // The row list is replaced with an empty one here. Refresh adds the seed rows back.
             LossOverDetailList = new ObservableCollection<LossOverDetailClient>();
             // The header resets to voucher type 2, the same default the lazy getter uses.
-            LossOverClient = new LossOverClient { _voucher_type = (short)2 };
-            var twGoods = new LossOverDetailClient();
-            twGoods.PropertyChanged += twGoods_PropertyChanged;
+            LossOverClient = new LossOverClient { _voucher_type = 2 };
             ComBoxIsEnable = true;
         }
 
@@ -162,7 +160,7 @@ namespace Depot.ViewModels
                     _lossOverClient = new LossOverClient
                     {
                         _create_time = DateTime.Now,
-                        _voucher_type = (short)2,
+                        _voucher_type = 2,
                     };
                 }
                 return _lossOverClient;
@@ -333,8 +331,6 @@ namespace Depot.ViewModels
         /// <param name="wtList"></param>
         public void SelectWoods(object wtList)
         {
-            // 查询到的
-            var twGoods = new LossOverDetailClient { _num = 0 };
             // Fills the row under edit from the picked goods and sets its quantity to 1. Once
             // goods are chosen, the warehouse combo box is locked so rows cannot mix warehouses.
             var tempData = wtList as TWGoods;
@@ -489,7 +485,7 @@ namespace Depot.ViewModels
             // the one saved, and a reopened form that found no warehouse to select leaves it empty.
             if (string.IsNullOrEmpty(LossOverClient._warehouse_code))
             {
-                ErrorTip = ("请选择仓库");
+                ErrorTip = "请选择仓库";
                 return;
             }
             var lossList = new List<TWLossOverflowDetail>();
@@ -553,14 +549,13 @@ namespace Depot.ViewModels
         {
             // InCommand and OutCommand are mirror images. A checked "in" sets type 1, and a
             // checked "out" sets type 2. Unchecking either sets the other type.
-            var item = Convert.ToBoolean(param);
-            if (item)
+            if (Convert.ToBoolean(param))
             {
-                LossOverClient._voucher_type = (short)1;
+                LossOverClient._voucher_type = 1;
             }
             else
             {
-                LossOverClient._voucher_type = (short)2;
+                LossOverClient._voucher_type = 2;
             }
         }
 
@@ -574,14 +569,13 @@ namespace Depot.ViewModels
 
         private void ExcuteOutCommand(object param)
         {
-            var item = Convert.ToBoolean(param);
-            if (item)
+            if (Convert.ToBoolean(param))
             {
-                LossOverClient._voucher_type = (short)2;
+                LossOverClient._voucher_type = 2;
             }
             else
             {
-                LossOverClient._voucher_type = (short)1;
+                LossOverClient._voucher_type = 1;
             }
         }
 

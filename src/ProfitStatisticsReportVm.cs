@@ -99,23 +99,16 @@ namespace Depot.ViewModels
 
         private void Search()
         {
-            DateTime? time = null;
-            DateTime? time1 = null;
             WSaleList.Clear();
             // The new collection raises a change notification. Clear only empties the old one.
             WSaleList = new ObservableCollection<WSale>();
-            // Each date bounds the range only when it is chosen.
-            if (Chooserq._where_begintime != null)
-            {
-                time = Convert.ToDateTime(Chooserq._where_begintime);
-            }
-            time1 = Chooserq._where_endtime;
 
+            // Each date bounds the range only when it is chosen.
             TWSale sale = new TWSale()
             {
                 _warehouse_code = _selectTwWarehous._warehouse_code,
-                _where_begintime = time,
-                _where_endtime = time1
+                _where_begintime = Chooserq._where_begintime,
+                _where_endtime = Chooserq._where_endtime
             };
             try
             {

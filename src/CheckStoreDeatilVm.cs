@@ -230,7 +230,7 @@ namespace Depot.ViewModels
         {
             if (string.IsNullOrEmpty(LossOverClient._out_warehouse_code))
             {
-                ErrorTip = "请选择仓库";
+                ErrorTip = Constants.SElECTWWAREHOUSE;
                 return;
             }
             List<TWGoodsOutDetail> lossOverDetailList = new List<TWGoodsOutDetail>();

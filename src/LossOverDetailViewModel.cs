@@ -468,7 +468,7 @@ namespace Depot.ViewModels
             // warehouse to select, even if the combo box still shows the old one.
             if (string.IsNullOrEmpty(LossOverClient._warehouse_code))
             {
-                ErrorTip = "请选择仓库";
+                ErrorTip = Constants.SElECTWWAREHOUSE;
                 return;
             }
 

@@ -485,7 +485,7 @@ namespace Depot.ViewModels
             // the one saved, and a reopened form that found no warehouse to select leaves it empty.
             if (string.IsNullOrEmpty(LossOverClient._warehouse_code))
             {
-                ErrorTip = "请选择仓库";
+                ErrorTip = Constants.SElECTWWAREHOUSE;
                 return;
             }
             var lossList = new List<TWLossOverflowDetail>();

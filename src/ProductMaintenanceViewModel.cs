@@ -487,7 +487,7 @@ namespace Depot.ViewModels
             if (!check)
             {
                 EventHandlerArgs args = new EventHandlerArgs();
-                args.Message = "操作失败";
+                args.Message = Constants.ERROR0;
                 CustomShowMessage.ShowMessage(null, args);
                 return;
             }

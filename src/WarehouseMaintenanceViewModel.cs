@@ -47,7 +47,7 @@ namespace Depot.ViewModels
         /// </summary>
         public void ExcuteStopCommand(TWWarehouse obj)
         {
-            Update(new TWWarehouse { _id = obj._id, _stop = obj._stop == 1 ? 0 : 1 }, "操作失败");
+            Update(new TWWarehouse { _id = obj._id, _stop = obj._stop == 1 ? 0 : 1 }, Constants.ERROR0);
         }
 
         /// <summary>

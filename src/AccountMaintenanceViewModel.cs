@@ -88,10 +88,10 @@ namespace Depot.ViewModels
             // Each assignment raises HBankAccountList change, so the grid rebinds twice per
             // refresh.
             HBankAccountList = new ObservableCollection<THBankAccount>();
-                        THBankAccount addbankaccount = new THBankAccount();
+                        THBankAccount bankaccount = new THBankAccount();
 
             // ExcuteStopCommand reloads with the same arguments, so keep the two in step.
-            HBankAccountList =  WareHouseConnect.SearchHBankAccount(addbankaccount,"0");
+            HBankAccountList =  WareHouseConnect.SearchHBankAccount(bankaccount,"0");
         }
         /// <summary>
         /// 启用 暂停
@@ -111,14 +111,14 @@ namespace Depot.ViewModels
         {
             // This also replaces the object the add form reads and raises its change notice.
             AddHBankAccount = obj;
-            THBankAccount aabankaccount = new THBankAccount()
+            THBankAccount updateAccount = new THBankAccount()
             {
                 _id = AddHBankAccount._id
             };
             if (AddHBankAccount._state == 1 && AddHBankAccount._state != null)
             {
 
-                 aabankaccount = new THBankAccount()
+                 updateAccount = new THBankAccount()
                 {
                     _id = AddHBankAccount._id,
                     _state = 0
@@ -127,7 +127,7 @@ namespace Depot.ViewModels
             }
             else
             {
-                aabankaccount = new THBankAccount()
+                updateAccount = new THBankAccount()
                 {
                     _id = AddHBankAccount._id,
                     _state = 1
@@ -135,7 +135,7 @@ namespace Depot.ViewModels
                 };
             }
             // On failure an error message is shown and the list is left as it was.
-            bool flg = ServiceConnect.HotelConnect.UpdateHBankAccount(aabankaccount,new TWUnitAccount());
+            bool flg = ServiceConnect.HotelConnect.UpdateHBankAccount(updateAccount,new TWUnitAccount());
             if (!flg)
             {
                 EventHandlerArgs eva = new EventHandlerArgs();
@@ -227,11 +227,11 @@ namespace Depot.ViewModels
         private void ExcuteDelCommand(THBankAccount obj)
         {
             AddHBankAccount = obj;
-            THBankAccount langHBankAccount = new THBankAccount();
+            THBankAccount updateAccount = new THBankAccount();
 
             if (AddHBankAccount._state == 1 && AddHBankAccount._state != null)
             {
-                langHBankAccount = new THBankAccount()
+                updateAccount = new THBankAccount()
                 {
                     _id = AddHBankAccount._id,
                     _bank = AddHBankAccount._bank,
@@ -245,7 +245,7 @@ namespace Depot.ViewModels
             }
             else
             {
-                langHBankAccount = new THBankAccount()
+                updateAccount = new THBankAccount()
                 {
                     _id = AddHBankAccount._id,
                     _bank = AddHBankAccount._bank,
@@ -256,7 +256,7 @@ namespace Depot.ViewModels
                     _state = 1,
                 };
             }
-            if (!ServiceConnect.HotelConnect.UpdateHBankAccount(langHBankAccount, new TWUnitAccount()))
+            if (!ServiceConnect.HotelConnect.UpdateHBankAccount(updateAccount, new TWUnitAccount()))
             {
                 CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ERROR0 });
                 return;
@@ -385,7 +385,7 @@ namespace Depot.ViewModels
 
                 case "_account_name":
 
-                    error = ValidateFirstName();
+                    error = ValidateAccountName();
                     break;
 
 
@@ -394,7 +394,7 @@ namespace Depot.ViewModels
             return error;
         }
 
-        private string ValidateFirstName()
+        private string ValidateAccountName()
         {
             // The getter never returns null, so this check does not throw after Cannel.
             if (IsStringMissing(AddHBankAccount._account_name))

@@ -169,7 +169,7 @@ namespace Depot.ViewModels
         }
         private void ExcuteAddRowCommand(object obj)
         {
-            // New rows take the current transfer number at once, so SelectWoods is not needed to
+            // New rows take the current transfer number at once, so SelectGoods is not needed to
             // set it.
             var allotClient = new AllotDetailClient { _allot_code = AllotClient._allot_code };
             allotClient.PropertyChanged += twGoods_PropertyChanged;
@@ -497,18 +497,18 @@ namespace Depot.ViewModels
         private ICommand _okCommand;
         public ICommand OkCommand
         {
-            get { return new DelegateCommand<object>(SelectWoods); }
+            get { return new DelegateCommand<object>(SelectGoods); }
         }
 
         /// <summary>
         /// Fills the row under edit from the chosen goods with quantity 1 and the goods' reference
         /// price as unit price; a price of 12.5 gives a total of 1 × 12.5 = 12.5.
         /// </summary>
-        public void SelectWoods(object wtList)
+        public void SelectGoods(object goods)
         {
             var allot = new AllotDetailClient { _goods_num = 1, _in_price =0 };
-            var wGoods = wtList as TWGoods;
-            // Assumes CuttentGoods is set by the grid and wtList is a TWGoods; either being null
+            var wGoods = goods as TWGoods;
+            // Assumes CuttentGoods is set by the grid and goods is a TWGoods; either being null
             // throws here.
             CuttentGoods.GoodsName = wGoods._goods_title;
             CuttentGoods._goods_code = wGoods._goods_code;
@@ -612,7 +612,7 @@ namespace Depot.ViewModels
             {
                 if (!CuttentGoods._in_price.HasValue)
                 {
-                 SelectWoods(wGoodses[0]);   
+                 SelectGoods(wGoodses[0]);   
                 }
                 IsSave = true;
                 ErrorTip = "";

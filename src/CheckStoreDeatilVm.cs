@@ -40,8 +40,8 @@ namespace Depot.ViewModels
         private bool _isOpenPop = false;
         private bool _comBoxIsEnable = true;
         private ICommand _openCommand;
-        private ObservableCollection<CheckStoreDetailClient> _lossOverDetailList;
-        private CheckOutClient _lossOverClient;
+        private ObservableCollection<CheckStoreDetailClient> _checkStoreDetailList;
+        private CheckOutClient _checkOutClient;
         #endregion
 
         public CheckStoreDeatilVm(IRegionManager region, IUnityContainer unity)
@@ -68,7 +68,7 @@ namespace Depot.ViewModels
                 // Every detail line must carry this handler, or typing a name will not search
                 // goods and a quantity change will not recompute its total.
                 twG.PropertyChanged += twGoods_PropertyChanged;
-                LossOverDetailList.Add(twG);
+                CheckStoreDetailList.Add(twG);
 
             }
         }
@@ -77,7 +77,7 @@ namespace Depot.ViewModels
 
         private void GetSerialNo()
         {
-            LossOverClient.OutCode = WareHouseConnect.GetSerialNo(Constants.WCKD);
+            CheckOutClient.OutCode = WareHouseConnect.GetSerialNo(Constants.WCKD);
         }
 
 
@@ -132,8 +132,8 @@ namespace Depot.ViewModels
         public override void OnDispose()
         {
             ErrorTip = "";
-            LossOverClient = new CheckOutClient();
-            LossOverDetailList = new ObservableCollection<CheckStoreDetailClient>();
+            CheckOutClient = new CheckOutClient();
+            CheckStoreDetailList = new ObservableCollection<CheckStoreDetailClient>();
             ComBoxIsEnable = true;
         }
 
@@ -150,7 +150,7 @@ namespace Depot.ViewModels
             switch (e.PropertyName)
             {
                 case "GoodsName":
-                    // SelectWoods sets isEditOver before it writes GoodsName, so the name change
+                    // SelectGoods sets isEditOver before it writes GoodsName, so the name change
                     // caused by picking a goods item is consumed here. That keeps the pick from
                     // starting a new search and reopening the popup.
                     if (isEditOver)
@@ -197,9 +197,9 @@ namespace Depot.ViewModels
                 tWGoods._warehouse_Code = SelectTwWarehouse._warehouse_code;
             else if (TwWarehouses.Count > 0)
                 tWGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
-            var t =
+            var matches =
                 WareHouseConnect.SelectTWGoodsStore(tWGoods, "1");
-            if (t.Count <= 0)
+            if (matches.Count <= 0)
             {
 
                 IsSave = false;
@@ -208,7 +208,7 @@ namespace Depot.ViewModels
                 return;
             }
             // CuttentGoods must be set before this call, or it throws.
-            if (CuttentGoods._in_price == null) SelectWoods(t[0]);
+            if (CuttentGoods._in_price == null) SelectGoods(matches[0]);
             IsSave = true;
             ErrorTip = "";
         }
@@ -228,42 +228,42 @@ namespace Depot.ViewModels
         /// </summary>
         private void ExcuteSaveCommand(object obj)
         {
-            if (string.IsNullOrEmpty(LossOverClient._out_warehouse_code))
+            if (string.IsNullOrEmpty(CheckOutClient._out_warehouse_code))
             {
                 ErrorTip = Constants.SElECTWWAREHOUSE;
                 return;
             }
-            List<TWGoodsOutDetail> lossOverDetailList = new List<TWGoodsOutDetail>();
-            foreach (var clientDetail in LossOverDetailList)
+            List<TWGoodsOutDetail> outDetailList = new List<TWGoodsOutDetail>();
+            foreach (var clientDetail in CheckStoreDetailList)
             {
                 if (!string.IsNullOrEmpty(clientDetail.GoodsName))
                 {
-                    TWGoodsOutDetail lossOverDetail = new TWGoodsOutDetail();
-                    lossOverDetail._goods_code = clientDetail._goods_code;
-                    lossOverDetail._out_num = clientDetail._num;
-                    lossOverDetail._out_code = clientDetail._out_code;
-                    lossOverDetail._isChanged = clientDetail._isChanged;
-                    lossOverDetailList.Add(lossOverDetail);
+                    TWGoodsOutDetail outDetail = new TWGoodsOutDetail();
+                    outDetail._goods_code = clientDetail._goods_code;
+                    outDetail._out_num = clientDetail._num;
+                    outDetail._out_code = clientDetail._out_code;
+                    outDetail._isChanged = clientDetail._isChanged;
+                    outDetailList.Add(outDetail);
 
                 }
             }
             // The service call takes an array rather than a list.
-            TWGoodsOutDetail[] loossList = new TWGoodsOutDetail[lossOverDetailList.Count];
-            lossOverDetailList.CopyTo(loossList, 0);
+            TWGoodsOutDetail[] outDetailArray = new TWGoodsOutDetail[outDetailList.Count];
+            outDetailList.CopyTo(outDetailArray, 0);
 
             if (WareHouseConnect.SaveWGoodsOut(new TWGoodsOut
                 {
-                    _hotel_code = LossOverClient._hotel_code,
-                    _id = LossOverClient._id,
-                    _out_code = LossOverClient.OutCode,
-                    _out_type = LossOverClient._out_type,
+                    _hotel_code = CheckOutClient._hotel_code,
+                    _id = CheckOutClient._id,
+                    _out_code = CheckOutClient.OutCode,
+                    _out_type = CheckOutClient._out_type,
                     _out_time = CurDateTime,
-                    _isChanged = LossOverClient._isChanged,
-                    _isDeleted = LossOverClient._isDeleted,
-                    _operator = LossOverClient._operator,
-                    _remark = LossOverClient._remark,
-                    _out_warehouse_code=LossOverClient._out_warehouse_code
-                }, loossList))
+                    _isChanged = CheckOutClient._isChanged,
+                    _isDeleted = CheckOutClient._isDeleted,
+                    _operator = CheckOutClient._operator,
+                    _remark = CheckOutClient._remark,
+                    _out_warehouse_code=CheckOutClient._out_warehouse_code
+                }, outDetailArray))
             {
                 CustomShowMessage.ShowMessage(null, new EventHandlerArgs() { Message = Constants.SUCCESS });
                 // Tells the listing screen to close this window and refresh its search.
@@ -295,7 +295,7 @@ namespace Depot.ViewModels
             // Copies the passed line; with no line, an empty one is added.
             var twG = obj == null ? new CheckStoreDetailClient() { GoodsName = "" } : obj.CopyTo<CheckStoreDetailClient>();
             twG.PropertyChanged += twGoods_PropertyChanged;
-            LossOverDetailList.Add(twG);
+            CheckStoreDetailList.Add(twG);
         }
 
         /// <summary>
@@ -306,12 +306,12 @@ namespace Depot.ViewModels
         {
             // At least one row always stays in the grid. When no row names goods any more, or the
             // last row is replaced, the storeroom may be changed again.
-            if (LossOverDetailList.Count > 1)
+            if (CheckStoreDetailList.Count > 1)
             {
-                LossOverDetailList.Remove(obj);
+                CheckStoreDetailList.Remove(obj);
                 //如果清空明细仓库可修改
                 int count =
-                    LossOverDetailList.Count(detailClient => !string.IsNullOrEmpty(detailClient.GoodsName));
+                    CheckStoreDetailList.Count(detailClient => !string.IsNullOrEmpty(detailClient.GoodsName));
                 if (count <= 0)
                 {
                     ComBoxIsEnable = true;
@@ -322,10 +322,10 @@ namespace Depot.ViewModels
             {
                 // Removing the only row replaces it with a fresh empty row wired to the same
                 // handler.
-                LossOverDetailList.Remove(obj);
+                CheckStoreDetailList.Remove(obj);
                 var twG = new CheckStoreDetailClient() { GoodsName = "" };
                 twG.PropertyChanged += twGoods_PropertyChanged;
-                LossOverDetailList.Add(twG);
+                CheckStoreDetailList.Add(twG);
                 ComBoxIsEnable = true;
                 ErrorTip = "!已是最后一行";
             }
@@ -335,14 +335,14 @@ namespace Depot.ViewModels
         /// Fills the current line from the chosen goods item with a quantity of 1. It also locks
         /// the storeroom box, so all lines come from one storeroom.
         /// </summary>
-        public void SelectWoods(object wtList)
+        public void SelectGoods(object goods)
         {
             isEditOver = true;
-            TWGoods twGoods = wtList as TWGoods;
+            TWGoods twGoods = goods as TWGoods;
             CuttentGoods.GoodsName = twGoods._goods_title;
             CuttentGoods._goods_code = twGoods._goods_code;
             CuttentGoods._in_price = twGoods._ref_price;
-            CuttentGoods._out_code = LossOverClient.OutCode;
+            CuttentGoods._out_code = CheckOutClient.OutCode;
             CuttentGoods._num = 1;
             ComBoxIsEnable = false;
             IsOpenPop = false;
@@ -401,7 +401,7 @@ namespace Depot.ViewModels
                 // Keeps the remembered default storeroom and the stock-out's storeroom code in
                 // step with the selection.
                 twGoodsStore._warehouse_code = _selectTwWarehous._warehouse_code;
-                LossOverClient._out_warehouse_code = _selectTwWarehous._warehouse_code;
+                CheckOutClient._out_warehouse_code = _selectTwWarehous._warehouse_code;
 
             }
         }
@@ -440,16 +440,16 @@ namespace Depot.ViewModels
         /// <summary>
         /// check出库明细
         /// </summary>
-        public ObservableCollection<CheckStoreDetailClient> LossOverDetailList
+        public ObservableCollection<CheckStoreDetailClient> CheckStoreDetailList
         {
             get
             {
-                return _lossOverDetailList ?? (_lossOverDetailList = new ObservableCollection<CheckStoreDetailClient>());
+                return _checkStoreDetailList ?? (_checkStoreDetailList = new ObservableCollection<CheckStoreDetailClient>());
             }
             set
             {
-                _lossOverDetailList = value;
-                RaisePropertyChanged("LossOverDetailList");
+                _checkStoreDetailList = value;
+                RaisePropertyChanged("CheckStoreDetailList");
 
             }
         }
@@ -473,13 +473,13 @@ namespace Depot.ViewModels
         /// <summary>
         /// check出库客户端
         /// </summary>
-        public CheckOutClient LossOverClient
+        public CheckOutClient CheckOutClient
         {
-            get { return _lossOverClient ?? (_lossOverClient = new CheckOutClient()); }
+            get { return _checkOutClient ?? (_checkOutClient = new CheckOutClient()); }
             set
             {
-                _lossOverClient = value;
-                RaisePropertyChanged("LossOverClient");
+                _checkOutClient = value;
+                RaisePropertyChanged("CheckOutClient");
             }
         }
 

@@ -45,7 +45,7 @@ namespace Depot.ViewModels
             _region = region;
             _unity = unity;
             DisPlayName = "出库";
-            // The entry region resolves the same named CheckStoreDeatilVm that AddOver resolves,
+            // The entry region resolves the same named CheckStoreDeatilVm that AddCheckOut resolves,
             // so both work on one instance.
             _region.RegisterViewWithRegion("AddCheckStoreGoods", () => unity.Resolve<CheckStoreDeatilVm>("CheckStoreDeatilVm"));
         }
@@ -145,13 +145,13 @@ namespace Depot.ViewModels
                 if (_addCommand == null)
                 {
 
-                    _addCommand = new RelayCommand(param => AddOver(), param => CanAddLossOver);
+                    _addCommand = new RelayCommand(param => AddCheckOut(), param => CanAddCheckOut);
                 }
                 return _addCommand;
             }
         }
 
-        public bool CanAddLossOver
+        public bool CanAddCheckOut
         {
 
             get { return true; }
@@ -161,16 +161,16 @@ namespace Depot.ViewModels
         /// OnDispose must come before Refresh so that the reused entry form starts empty. The
         /// handler is added on every open.
         /// </summary>
-        private void AddOver()
+        private void AddCheckOut()
         {
-            CheckStoreDeatilVm twGoods = _unity.Resolve<CheckStoreDeatilVm>("CheckStoreDeatilVm");
-            twGoods.OnDispose();
-            twGoods.Refresh();
-            twGoods.NotfityViewEvent += ExcuteNotfityOverViewEvent;
+            CheckStoreDeatilVm checkStoreDeatilVm = _unity.Resolve<CheckStoreDeatilVm>("CheckStoreDeatilVm");
+            checkStoreDeatilVm.OnDispose();
+            checkStoreDeatilVm.Refresh();
+            checkStoreDeatilVm.NotfityViewEvent += ExcuteNotfityViewEvent;
             OnNotfityOpenWindowEvent(new ShowEventArgs(""));
         }
 
-        private void ExcuteNotfityOverViewEvent(object sender, ShowEventArgs e)
+        private void ExcuteNotfityViewEvent(object sender, ShowEventArgs e)
         {
             OnNotfityCloseWindowEvent(new ShowEventArgs(""));
             ExcuteSearchCommand();

@@ -187,10 +187,10 @@ namespace Depot.ViewModels
 
         private void GetWarehouse()
         {
-            var twgoods = new TWWarehouse();
+            var twWarehouse = new TWWarehouse();
             try
             {
-                TwWarehouses = WareHouseConnect.SearchWWarehouse(twgoods, "1");
+                TwWarehouses = WareHouseConnect.SearchWWarehouse(twWarehouse, "1");
                 if (!string.IsNullOrEmpty(twGoodsStore._warehouse_code))
                 {
                     // First throws when the remembered code is not in the reloaded list, and the
@@ -315,7 +315,7 @@ namespace Depot.ViewModels
             {
                 // A new command object is returned on every read, unlike OpenTipCommand, which is
                 // cached.
-                return new DelegateCommand<object>(SelectWoods);
+                return new DelegateCommand<object>(SelectGoods);
             }
         }
 
@@ -341,9 +341,9 @@ namespace Depot.ViewModels
         /// the quantity to 1. The argument must be a TWGoods, or the casts below fail. Locking the
         /// warehouse combo keeps rows from mixing warehouses.
         /// </summary>
-        public void SelectWoods(object wtList)
+        public void SelectGoods(object goods)
         {
-            var twGoods = wtList as TWGoods;
+            var twGoods = goods as TWGoods;
             CuttentGoods.GoodsName = twGoods._goods_title;
             CuttentGoods._goods_code = twGoods._goods_code;
             CuttentGoods._in_price = twGoods._ref_price;
@@ -579,8 +579,8 @@ namespace Depot.ViewModels
                 // With an empty warehouse list the search goes out with no warehouse code.
                 twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
             }
-            var twGoods12 = WareHouseConnect.SelectTWGoodsStore(twGoods, "1");
-            if (twGoods12.Count <= 0)
+            var matches = WareHouseConnect.SelectTWGoodsStore(twGoods, "1");
+            if (matches.Count <= 0)
             {
                 IsSave = false;
                 CustomShowMessage.ShowMessage(null,
@@ -594,7 +594,7 @@ namespace Depot.ViewModels
 
             if (CuttentGoods._in_price == null)
             {
-                SelectWoods(twGoods12[0]);
+                SelectGoods(matches[0]);
             }
             IsSave = true;
             ErrorTip = "";

@@ -26,7 +26,7 @@ namespace Depot.ViewModels
         private ICommand _searchCommand;
         private ObservableCollection<LossOverSerialNo> _lossOverSerialNoList;
         private LossOverSerialNo _lossOverSerialNo;
-        private ObservableCollection<LossOverDetailClient> _lossOverDetailNoList;
+        private ObservableCollection<LossOverDetailClient> _lossOverDetailList;
         private string _searchText;
         private RelayCommand _addLossOverCommand;
         private TWLossOverflow twLossOverflow = new TWLossOverflow();
@@ -136,9 +136,9 @@ namespace Depot.ViewModels
                     LossOverDetailList = new ObservableCollection<LossOverDetailClient>();
                     return;
                 }
-                var twGoodsOut = new TWLossOverflow();
-                twGoodsOut._voucher_code = LossOverSerialNo.LossOverCode;
-                LossOverDetailList = WareHouseConnect.QueryWGoodsOut(twGoodsOut);
+                var voucher = new TWLossOverflow();
+                voucher._voucher_code = LossOverSerialNo.LossOverCode;
+                LossOverDetailList = WareHouseConnect.QueryWGoodsOut(voucher);
             }
         }
 
@@ -149,16 +149,16 @@ namespace Depot.ViewModels
         {
             get
             {
-                if (_lossOverDetailNoList == null)
+                if (_lossOverDetailList == null)
                 {
-                    _lossOverDetailNoList = new ObservableCollection<LossOverDetailClient>();
+                    _lossOverDetailList = new ObservableCollection<LossOverDetailClient>();
                 }
-                return _lossOverDetailNoList;
+                return _lossOverDetailList;
             }
 
             set
             {
-                _lossOverDetailNoList = value;
+                _lossOverDetailList = value;
                 RaisePropertyChanged("LossOverDetailList");
             }
         }

@@ -137,11 +137,11 @@ namespace Depot.ViewModels
             
             AllotViewModel allotvm = _unity.Resolve<AllotViewModel>("AllotViewModel");
             
-            LossOverViewModel lossoverpmVm = _unity.Resolve<LossOverViewModel>("LossOverViewModel");
+            LossOverViewModel lossovervm = _unity.Resolve<LossOverViewModel>("LossOverViewModel");
 
             navigationheadervm.NotfityStoreManagerEvent += this.AddNavigation;
             putinstockvm.NotfityStoreManagerEvent += this.AddNavigation;
-            lossoverpmVm.NotfityStoreManagerEvent += this.AddNavigation;
+            lossovervm.NotfityStoreManagerEvent += this.AddNavigation;
             //汇总正常调拨
             allotvm.NotfityStoreManagerEvent += this.AddNavigation;
 

@@ -295,7 +295,7 @@ namespace Depot.ViewModels
             get
             {
                 // A new command object is built on each read of the property.
-                return new DelegateCommand<object>(SelectWoods);
+                return new DelegateCommand<object>(SelectGoods);
             }
 
         }
@@ -328,12 +328,12 @@ namespace Depot.ViewModels
         /// <summary>
         /// 选择那行的
         /// </summary>
-        /// <param name="wtList"></param>
-        public void SelectWoods(object wtList)
+        /// <param name="goods"></param>
+        public void SelectGoods(object goods)
         {
             // Fills the row under edit from the picked goods and sets its quantity to 1. Once
             // goods are chosen, the warehouse combo box is locked so rows cannot mix warehouses.
-            var tempData = wtList as TWGoods;
+            var tempData = goods as TWGoods;
             CuttentGoods.GoodsName = tempData._goods_title;
             CuttentGoods._goods_code = tempData._goods_code;
             CuttentGoods._in_price = tempData._ref_price;
@@ -591,10 +591,10 @@ namespace Depot.ViewModels
             {
                 twGoods._warehouse_Code = TwWarehouses[0]._warehouse_code;
             }
-            ObservableCollection<WGoods> aa = WareHouseConnect.SelectTWGoodsStore(twGoods,"1");
+            ObservableCollection<WGoods> matches = WareHouseConnect.SelectTWGoodsStore(twGoods,"1");
             // An empty result marks the voucher as not savable and shows a message naming the
             // spelling that was typed.
-            if (aa.Count <= 0)
+            if (matches.Count <= 0)
             {
                 IsSave = false;
                 CustomShowMessage.ShowMessage(null, new EventHandlerArgs { Message = Constants.ISEXISTGOOD });
@@ -605,7 +605,7 @@ namespace Depot.ViewModels
             // already filled keeps its goods.
             if (CuttentGoods._in_price == null)
             {
-                SelectWoods(aa[0]);
+                SelectGoods(matches[0]);
             }
             IsSave = true;
             ErrorTip = "";

@@ -24,8 +24,8 @@ namespace Depot.ViewModels
     {
         private IUnityContainer _unity;
         private IRegionManager _region;
-        private ObservableCollection<WGoodsCategory> _twGoodsCategory1;
-        private ObservableCollection<WGoods> _twGoodsStores;
+        private ObservableCollection<WGoodsCategory> _goodsCategoryList;
+        private ObservableCollection<WGoods> _goodsesList;
         private WGoods _addGoods;
 
         public ProductMaintenanceViewModel(IUnityContainer unity, IRegionManager region)
@@ -163,9 +163,9 @@ namespace Depot.ViewModels
             return null;
         }
 
-        public void QueryWGoodsBySelectCategory(WGoodsCategory _wgoddscategory)
+        public void QueryWGoodsBySelectCategory(WGoodsCategory wgoodsCategory)
         {
-            if (_wgoddscategory == null)
+            if (wgoodsCategory == null)
             {
                 return;
             }
@@ -176,13 +176,13 @@ namespace Depot.ViewModels
             // A root node (parent "-1", including the synthetic "all categories") queries with no
             // category filter, so every goods item is listed. Any other node filters by its own
             // code only, and goods in its subcategories are not included.
-            if (_wgoddscategory._parent_cate_code == "-1")
+            if (wgoodsCategory._parent_cate_code == "-1")
             {
                 goodsCategory = new TWGoods();
             }
             else
             {
-                goodsCategory = new TWGoods() { _cate_code = _wgoddscategory._cate_code };
+                goodsCategory = new TWGoods() { _cate_code = wgoodsCategory._cate_code };
             }
 
             try
@@ -539,7 +539,7 @@ namespace Depot.ViewModels
         {
             set
             {
-                _twGoodsCategory1 = value;
+                _goodsCategoryList = value;
                 RaisePropertyChanged("GoodsCategoryList");
 
             }
@@ -547,7 +547,7 @@ namespace Depot.ViewModels
             {
                 // The getter never returns null, because it creates an empty collection when
                 // needed.
-                return _twGoodsCategory1 ?? (_twGoodsCategory1 = new ObservableCollection<WGoodsCategory>());
+                return _goodsCategoryList ?? (_goodsCategoryList = new ObservableCollection<WGoodsCategory>());
             }
         }
 
@@ -569,12 +569,12 @@ namespace Depot.ViewModels
         {
             set
             {
-                _twGoodsStores = value;
+                _goodsesList = value;
                 RaisePropertyChanged("GoodsesList");
             }
             get
             {
-                return _twGoodsStores ?? (_twGoodsStores = new ObservableCollection<WGoods>());
+                return _goodsesList ?? (_goodsesList = new ObservableCollection<WGoods>());
             }
         }
 

@@ -21,13 +21,13 @@ namespace Depot.Views
         }
 
         /// <summary>
-        /// The stock-out editor has no OK command: the picked goods go to SelectWoods.
+        /// The stock-out editor has no OK command: the picked goods go to SelectGoods.
         /// </summary>
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
             if (GoodsList.SelectedItem != null)
             {
-                ((CheckStoreDeatilVm)DataContext).SelectWoods(GoodsList.SelectedItem);
+                ((CheckStoreDeatilVm)DataContext).SelectGoods(GoodsList.SelectedItem);
             }
         }
     }

@@ -112,8 +112,8 @@ namespace Depot.Tests
             list.Refresh();
             list.AddCommand.Execute(null);
             var editor = Resolve<CheckStoreDeatilVm>();
-            editor.CuttentGoods = editor.LossOverDetailList[0];
-            editor.SelectWoods(editor.TwGoodsList.First(g => g._goods_code == "G1"));
+            editor.CuttentGoods = editor.CheckStoreDetailList[0];
+            editor.SelectGoods(editor.TwGoodsList.First(g => g._goods_code == "G1"));
             editor.CuttentGoods._num = 3;
             Assert.Equal(9, editor.CuttentGoods.TotalMoney);
             editor.SaveCommand.Execute(null);

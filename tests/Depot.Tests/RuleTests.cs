@@ -81,8 +81,8 @@ namespace Depot.Tests
             SeedStock();
             Resolve<CheckStoreViewModel>().AddCommand.Execute(null);
             var editor = Resolve<CheckStoreDeatilVm>();
-            editor.CuttentGoods = editor.LossOverDetailList[0];
-            editor.SelectWoods(editor.TwGoodsList.First(g => g._goods_code == "G1"));
+            editor.CuttentGoods = editor.CheckStoreDetailList[0];
+            editor.SelectGoods(editor.TwGoodsList.First(g => g._goods_code == "G1"));
             editor.CuttentGoods._num = 101;
             editor.SaveCommand.Execute(null);
             Assert.Equal("保存失败,确定数量和品名不为空", editor.ErrorTip);
@@ -148,9 +148,9 @@ namespace Depot.Tests
 
             var stockOut = container.Resolve<CheckStoreDeatilVm>("CheckStoreDeatilVm");
             stockOut.CopyCommand.Execute(null);
-            stockOut.LossOverDetailList[0]._in_price = 4;
-            stockOut.LossOverDetailList[0]._num = 2;
-            Assert.Equal(8, stockOut.LossOverDetailList[0].TotalMoney);
+            stockOut.CheckStoreDetailList[0]._in_price = 4;
+            stockOut.CheckStoreDetailList[0]._num = 2;
+            Assert.Equal(8, stockOut.CheckStoreDetailList[0].TotalMoney);
         }
     }
 }

@@ -52,14 +52,14 @@ namespace Depot.SystemMaintenance
             }
             // Inside the grid cell template, the button's DataContext is the row's TWWarehouse.
             // Anything else ends the click here.
-            var db = (sender as FrameworkElement).DataContext as TWWarehouse;
-            if (db == null)
+            var warehouse = (sender as FrameworkElement).DataContext as TWWarehouse;
+            if (warehouse == null)
             {
                 return;
             }
             if (_vm != null)
             {
-                _vm.ExcuteStopCommand(db);
+                _vm.ExcuteStopCommand(warehouse);
             }
 
         }
@@ -74,12 +74,12 @@ namespace Depot.SystemMaintenance
             {
                 return;
             }
-            var db = (sender as FrameworkElement).DataContext as TWWarehouse;
-            if (db == null)
+            var warehouse = (sender as FrameworkElement).DataContext as TWWarehouse;
+            if (warehouse == null)
             {
                 return;
             }
-            AddWareHouseWindow addwin = new AddWareHouseWindow(db);
+            AddWareHouseWindow addwin = new AddWareHouseWindow(warehouse);
             addwin.ShowDialog();
             if (_vm != null)
             {
@@ -97,14 +97,14 @@ namespace Depot.SystemMaintenance
             {
                 return;
             }
-            var db = (sender as FrameworkElement).DataContext as TWWarehouse;
-            if (db == null)
+            var warehouse = (sender as FrameworkElement).DataContext as TWWarehouse;
+            if (warehouse == null)
             {
                 return;
             }
             if (_vm != null)
             {
-                _vm.ExcuteDelCommand(db);
+                _vm.ExcuteDelCommand(warehouse);
             }
         }
 

@@ -9,7 +9,7 @@ using Xunit;
 namespace Depot.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on.
+    /// The rules the screens rest on.
     /// </summary>
     public class RuleTests : TestServer
     {

@@ -9,9 +9,9 @@ using Xunit;
 namespace Depot.Tests
 {
     /// <summary>
-    /// One test a job, through the view models as the program's container joins them.
+    /// One test for each screen, through the view models as the program's container joins them.
     /// </summary>
-    public class JobTests : TestServer
+    public class ScreenTests : TestServer
     {
         [Fact]
         public void HeaderButtonsOpenTheirWorkspaces()

@@ -111,11 +111,8 @@ namespace Depot.ViewModels
         {
             // This also replaces the object the add form reads and raises its change notice.
             AddHBankAccount = obj;
-            THBankAccount updateAccount = new THBankAccount()
-            {
-                _id = AddHBankAccount._id
-            };
-            if (AddHBankAccount._state == 1 && AddHBankAccount._state != null)
+            THBankAccount updateAccount;
+            if (AddHBankAccount._state == 1)
             {
 
                  updateAccount = new THBankAccount()
@@ -227,9 +224,9 @@ namespace Depot.ViewModels
         private void ExcuteDelCommand(THBankAccount obj)
         {
             AddHBankAccount = obj;
-            THBankAccount updateAccount = new THBankAccount();
+            THBankAccount updateAccount;
 
-            if (AddHBankAccount._state == 1 && AddHBankAccount._state != null)
+            if (AddHBankAccount._state == 1)
             {
                 updateAccount = new THBankAccount()
                 {

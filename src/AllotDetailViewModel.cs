@@ -506,16 +506,15 @@ namespace Depot.ViewModels
         /// </summary>
         public void SelectGoods(object goods)
         {
-            var allot = new AllotDetailClient { _goods_num = 1, _in_price =0 };
             var wGoods = goods as TWGoods;
             // Assumes CuttentGoods is set by the grid and goods is a TWGoods; either being null
             // throws here.
             CuttentGoods.GoodsName = wGoods._goods_title;
             CuttentGoods._goods_code = wGoods._goods_code;
-            CuttentGoods._goods_num = allot._goods_num;
+            CuttentGoods._goods_num = 1;
             CuttentGoods._allot_code = AllotClient._allot_code;
             CuttentGoods._in_price = wGoods._ref_price;
-            CuttentGoods.TotalMoney = allot._goods_num * wGoods._ref_price;
+            CuttentGoods.TotalMoney = CuttentGoods._goods_num * wGoods._ref_price;
             // With goods on a row, the warehouse combos lock so the source stock cannot change
             // under the chosen lines.
             ComBoxIsEnable = false;

@@ -474,7 +474,7 @@ namespace Depot.ViewModels
         public void ExcuteStopCommand(WGoods obj)
         {
             AddgGoods = obj;
-            var twGoods = new TWGoods() { _id = AddgGoods._id };
+            TWGoods twGoods;
             if (AddgGoods._stop == 1)
             {
                 twGoods = new TWGoods() { _id = AddgGoods._id, _stop = 0 };
